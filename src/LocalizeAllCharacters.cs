@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class LocalizeAllCharacters : MonoBehaviour {
+
+	void Awake() {
+		Destroy(this);
+	}
+}
