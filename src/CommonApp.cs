@@ -97,6 +97,13 @@ public class CommonApp : MonoBehaviour
         }
     }
 
+	// lowercase hex MD5 of the text's UTF-8 bytes
+	public static string Md5Sum(string strToEncrypt)
+	{
+		byte[] hashBytes = System.Security.Cryptography.MD5.Create().ComputeHash(System.Text.Encoding.UTF8.GetBytes(strToEncrypt));
+		return System.BitConverter.ToString(hashBytes).Replace("-", string.Empty).ToLowerInvariant();
+	}
+
 	/// <summary>
 	/// handle child creating
 	/// </summary>

@@ -21,6 +21,8 @@ public class EndGameMenu : MonoBehaviour
 		scoreTransform.localScale = default(Vector3);
 		shareTransform.localScale = default(Vector3);
 		buttonsCanvas.alpha = 0f;
+		m_scoreText.text = DataManager.m_score.ToString();
+		m_bestScoreText.text = DataManager.m_bestScore.ToString();
 	}
 
 	// Update is called once per frame

@@ -1,0 +1,4 @@
+// index into StageGeneration's toFogColorsMats
+public enum ColorableMaterialType {
+	Brightener = 0,
+}
