@@ -136,6 +136,12 @@ public static class Program
 			}
 			Text text = go.GetComponent<Text>();
 			TextMesh mesh = go.GetComponent<TextMesh>();
+			RawImage image = go.GetComponent<RawImage>();
+			if (image != null && image.texture != null)
+			{
+				Rect rect = image.GetPixelAdjustedRect();
+				shown.AppendLine(string.Format("  {0}: image {1}x{2} shown {3:F0}x{4:F0}", go.name, image.texture.width, image.texture.height, rect.width, rect.height));
+			}
 			if (text != null)
 			{
 				shown.AppendLine(string.Format("  {0}: \"{1}\" alpha {2:F2} scale {3:F2}", go.name, text.text, text.color.a * GroupAlpha(go.transform), go.transform.localScale.x));

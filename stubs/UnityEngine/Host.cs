@@ -418,9 +418,9 @@ namespace UnityEngine
 				MonoBehaviour b = component as MonoBehaviour;
 				component.destroyed = true;
 				component.gameObject.components.Remove(component);
-				if (b != null)
+				if (!ReferenceEquals(b, null))
 				{
-					coroutines.RemoveAll(c => c.owner == b);
+					coroutines.RemoveAll(c => ReferenceEquals(c.owner, b));
 					behaviours.Remove(b);
 					if (b.awoken)
 					{

@@ -13,25 +13,24 @@ namespace UnityEngine
 		public Vector2 anchoredPosition;
 		public Vector2 sizeDelta = new Vector2(100f, 100f);
 
-		// the parent's rect, or the screen for a canvas
 		private Vector2 ParentSize
 		{
 			get
 			{
-				RectTransform p = parent as RectTransform;
-				if (p == null)
-				{
-					return new Vector2(Screen.width, Screen.height);
-				}
-				Rect r = p.rect;
+				Rect r = ((RectTransform)parent).rect;
 				return new Vector2(r.width, r.height);
 			}
 		}
 
+		// a canvas (no RectTransform above it) covers the screen
 		public Rect rect
 		{
 			get
 			{
+				if (!(parent is RectTransform))
+				{
+					return new Rect(0f, 0f, Screen.width, Screen.height);
+				}
 				Vector2 ps = ParentSize;
 				float w = ps.x * (anchorMax.x - anchorMin.x) + sizeDelta.x;
 				float h = ps.y * (anchorMax.y - anchorMin.y) + sizeDelta.y;
