@@ -103,9 +103,11 @@ public static class Program
 			case "gui":
 				Host.guiPresses.Add(argument);
 				Host.RunFrame();
+				Host.RunFrame();
 				break;
 			case "type":
 				Host.guiTexts.Add(argument);
+				Host.RunFrame();
 				Host.RunFrame();
 				break;
 			case "alert":

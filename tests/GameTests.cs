@@ -106,4 +106,94 @@ public class GameTests
 			Assert.Equal("Best score", InternationalLabel.ChangeCase("bEST SCORE", InternationalLabel.caseFormat.CapitalizeFirst));
 		}
 	}
+
+	private static Rigidbody CurrentBall()
+	{
+		return Play.Find<PlayerLogic>("Ball").isActive ? Play.Find<Rigidbody>("Ball") : Play.Find<Rigidbody>("ReflectionBall");
+	}
+
+	[Fact]
+	public void TouchesSteerTheBall()
+	{
+		using (Play play = new Play())
+		{
+			play.Run("wait 0.2", "click TapToPlay ClickButton", "wait 3", "touch right", "wait 0.1");
+			Rigidbody ball = Play.Find<Rigidbody>("Ball");
+			Assert.Equal(ball.velocity.y * 0.45f, ball.velocity.x, 1);
+			play.Run("touch left", "wait 0.1");
+			Assert.Equal(-ball.velocity.y * 0.45f, ball.velocity.x, 1);
+			play.Run("touch none", "wait 0.1");
+			Assert.Equal(0f, ball.velocity.x);
+		}
+	}
+
+	[Fact]
+	public void CeilingPiecesRollTheCameraUpAndBackAndACrashUpThereIsAnAchievement()
+	{
+		using (Play play = new Play())
+		{
+			play.Run("wait 0.2", "click TapToPlay ClickButton", "wait 2.5");
+			Rigidbody ball = Play.Find<Rigidbody>("Ball");
+			Transform camera = GameStatics.Instance.CameraTransform;
+			Play.Find<Rigidbody>("GoUp").position = ball.position + new Vector3(0f, 3f, 0f);
+			play.Run("wait 1");
+			Assert.False(CameraRoad.IsCurrentRoadDown);
+			Assert.Equal(-16.5f, ball.position.z);
+			Assert.Equal(Quaternion.Euler(CameraRoad.CameraUpEuler), camera.rotation);
+			Assert.Equal(CameraRoad.CameraDownPosition.z, camera.position.z);
+			Assert.True(play.Logged("Reported 1 steps of 25 for achievement_playing_on_ceiling"));
+
+			Play.Find<Rigidbody>("GoDown").position = ball.position + new Vector3(0f, 3f, 0f);
+			play.Run("wait 1");
+			Assert.True(CameraRoad.IsCurrentRoadDown);
+			Assert.Equal(-0.087f, ball.position.z);
+			Assert.Equal(Quaternion.Euler(CameraRoad.CameraDownEuler), camera.rotation);
+			Assert.Equal(CameraRoad.CameraUpPosition.z, camera.position.z);
+
+			Play.Find<Rigidbody>("GoUp").position = ball.position + new Vector3(0f, 3f, 0f);
+			play.Run("wait 0.5");
+			GameObject.Find("Structure0(Clone)").GetComponent<Rigidbody>().position = new Vector3(0f, ball.position.y + 3f, -16.8f);
+			play.Run("wait 0.5");
+			Assert.True(GameStatics.Instance.IsGameOver);
+			Assert.True(play.Logged("Unlocked achievement achievement_crash_on_ceiling"));
+		}
+	}
+
+	// steers towards the next gap, through the side portal when it is too far
+	[Fact]
+	public void ALongRunGoesThroughWallPortalsAndCeilingsOnPooledPieces()
+	{
+		using (Play play = new Play())
+		{
+			play.Run("wait 0.2", "click TapToPlay ClickButton", "wait 1.5");
+			int clones = 0;
+			for (int frame = 0; frame < 2500; frame++)
+			{
+				Vector3 ball = CurrentBall().position;
+				Structure next = null;
+				foreach (GameObject go in Host.Objects())
+				{
+					Structure s = go.GetComponent<Structure>();
+					if (s != null && go.transform.position.y > ball.y + 0.6f && (next == null || go.transform.position.y < next.transform.position.y))
+					{
+						next = s;
+					}
+				}
+				float gap = (next.structureType - 2) * 4f * (next.transform.position.z < -10f ? -1f : 1f);
+				float dx = gap - ball.x;
+				play.Run(System.Math.Abs(dx) > 9f ? (dx > 0f ? "touch left" : "touch right") : (dx > 0.4f ? "touch right" : (dx < -0.4f ? "touch left" : "touch none")));
+				Host.RunFrame();
+				if (frame == 500)
+				{
+					clones = System.Array.FindAll(Host.Objects(), go => go.name.EndsWith("(Clone)")).Length;
+				}
+			}
+			Assert.False(GameStatics.Instance.IsGameOver);
+			Assert.True(ScoreHelper.Instance.GetScore() > 80);
+			Assert.True(play.Logged("Audio: play EnterPortalLeft once") && play.Logged("Audio: play EnterPortalRight once"));
+			Assert.True(play.Logged("Audio: play GoUp once") && play.Logged("Audio: play GoDown once"));
+			Assert.Equal(2, Tutorial.Instance.tutorialsShowed);
+			Assert.Equal(clones, System.Array.FindAll(Host.Objects(), go => go.name.EndsWith("(Clone)")).Length);
+		}
+	}
 }
