@@ -80,6 +80,8 @@ public class GameTests
 			Assert.False(Host.quitRequested);
 			play.Run("click TapToPlay ClickButton", "wait 1.5", "key escape", "wait 0.5");
 			Assert.Equal("MainMenu", Application.loadedLevelName);
+			play.Run("scene EndGameMenu", "key escape", "wait 0.1");
+			Assert.Equal("MainMenu", Application.loadedLevelName);
 			play.Run("key escape", "alert Yes");
 			Assert.True(Host.quitRequested);
 		}

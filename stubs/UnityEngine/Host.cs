@@ -257,7 +257,7 @@ namespace UnityEngine
 			}
 		}
 
-		internal static MethodInfo FindMethod(Type type, string name, int maxArgs)
+		internal static MethodInfo FindMethod(Type type, string name)
 		{
 			string key = type.FullName + "." + name;
 			MethodInfo found;
@@ -282,7 +282,7 @@ namespace UnityEngine
 		// Sends a message by name; returns false when the behaviour has no such method
 		internal static bool Send(MonoBehaviour b, string message, object[] args)
 		{
-			MethodInfo m = FindMethod(b.GetType(), message, 1);
+			MethodInfo m = FindMethod(b.GetType(), message);
 			if (m == null)
 			{
 				return false;

@@ -396,7 +396,7 @@ namespace UnityEngine
 
 		public Coroutine StartCoroutine(string methodName)
 		{
-			IEnumerator routine = (IEnumerator)Host.FindMethod(GetType(), methodName, 0).Invoke(this, null);
+			IEnumerator routine = (IEnumerator)Host.FindMethod(GetType(), methodName).Invoke(this, null);
 			return Host.StartCoroutine(this, routine, methodName);
 		}
 

@@ -301,6 +301,15 @@ namespace UnityEngine
 		}
 	}
 
+	// iOS services: none on a desktop player
+	public static class iPhone
+	{
+		public static string advertisingIdentifier
+		{
+			get { return null; }
+		}
+	}
+
 	// There is no Java VM on a desktop player: every call fails
 	public class AndroidJavaObject
 	{

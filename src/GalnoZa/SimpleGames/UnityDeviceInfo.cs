@@ -51,10 +51,14 @@ namespace GalnoZa.SimpleGames
             return CallAndroid(() => CurrentActivity().Call<string>("getPackageName"));
         }
 
-        // The advertising identifier is an iOS one; this build reads none
+        // The advertising identifier exists on iOS only
         public string getIDFA()
         {
-            return string.Empty;
+            if (Application.platform != RuntimePlatform.IPhonePlayer)
+            {
+                return string.Empty;
+            }
+            return iPhone.advertisingIdentifier ?? string.Empty;
         }
 
         static AndroidJavaObject CurrentActivity()
