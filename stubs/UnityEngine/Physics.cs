@@ -156,21 +156,30 @@ namespace UnityEngine
 				}
 				body.position += body.velocity * dt;
 			}
+			// each collider's body and box, once a step
+			Rigidbody[] bodies = new Rigidbody[colliders.Count];
+			Bounds[] boxes = new Bounds[colliders.Count];
+			for (int i = 0; i < colliders.Count; i++)
+			{
+				bodies[i] = colliders[i].attachedRigidbody;
+				boxes[i] = colliders[i].bounds;
+			}
 			HashSet<string> now = new HashSet<string>();
 			List<Collider[]> entered = new List<Collider[]>();
-			foreach (Collider a in colliders)
+			for (int i = 0; i < colliders.Count; i++)
 			{
-				Rigidbody body = a.attachedRigidbody;
+				Rigidbody body = bodies[i];
 				if (body == null || body.isKinematic)
 				{
 					continue;
 				}
-				foreach (Collider b in colliders)
+				for (int j = 0; j < colliders.Count; j++)
 				{
-					if (b.attachedRigidbody == body || !Overlap(a.bounds, b.bounds))
+					if (ReferenceEquals(bodies[j], body) || !Overlap(boxes[i], boxes[j]))
 					{
 						continue;
 					}
+					Collider a = colliders[i], b = colliders[j];
 					int ia = a.GetHashCode(), ib = b.GetHashCode();
 					string key = Math.Min(ia, ib) + ":" + Math.Max(ia, ib);
 					if (now.Add(key) && !overlaps.Contains(key))
