@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Text;
 using UnityEngine;
@@ -153,6 +154,7 @@ public static class Program
 				shown.AppendLine(string.Format("  {0}: \"{1}\" alpha {2:F2}", go.name, mesh.text, mesh.color.a));
 			}
 		}
+		AppendTrack(shown);
 		if (EtceteraAndroid.alertOnScreen != null)
 		{
 			shown.AppendLine("  alert: " + string.Join(" | ", EtceteraAndroid.alertOnScreen));
@@ -162,6 +164,38 @@ public static class Program
 			shown.AppendLine("  gui: " + control);
 		}
 		return shown.ToString();
+	}
+
+	// In MiniGame: the active ball, and the next two walls above it with the x of their gap
+	private static void AppendTrack(StringBuilder shown)
+	{
+		PlayerLogic ball = null;
+		List<Transform> walls = new List<Transform>();
+		foreach (GameObject go in Host.Objects())
+		{
+			PlayerLogic player = go.GetComponent<PlayerLogic>();
+			if (player != null && player.isActive)
+			{
+				ball = player;
+			}
+			if (go.activeInHierarchy && go.GetComponent<Structure>() != null)
+			{
+				walls.Add(go.transform);
+			}
+		}
+		if (ball == null)
+		{
+			return;
+		}
+		Vector3 position = ball.transform.position;
+		shown.AppendLine(string.Format("  ball: x {0:F1} y {1:F1} on the {2}", position.x, position.y, position.z < -10f ? "ceiling" : "floor"));
+		walls.RemoveAll(wall => wall.position.y <= position.y);
+		walls.Sort((a, b) => a.position.y.CompareTo(b.position.y));
+		for (int i = 0; i < walls.Count && i < 2; i++)
+		{
+			Vector3 gap = walls[i].TransformPoint(new Vector3((walls[i].GetComponent<Structure>().structureType - 2) * Scenes.LANE_WIDTH, 0f, 0f));
+			shown.AppendLine(string.Format("  wall: y {0:F1} gap x {1:F1}", walls[i].position.y, gap.x));
+		}
 	}
 
 	private static float GroupAlpha(Transform t)

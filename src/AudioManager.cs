@@ -30,13 +30,13 @@ public class AudioManager : MonoBehaviour {
 
 	public void StartBGMusic () {
 		if (DataManager.m_isSoundActive && !musicSource.isPlaying) {
-			PlayLooped(musicSource, AudioClips.Clip.InGame, 1f);
+			PlayLooped(musicSource, AudioClips.Clip.InGame, 0f);
 		}
 	}
 
-	public void PlayLoopGame (AudioClips.Clip clip, float volume) {
+	public void PlayLoopGame (AudioClips.Clip clip, float delay) {
 		if (DataManager.m_isSoundActive) {
-			PlayLooped(loopSource, clip, volume);
+			PlayLooped(loopSource, clip, delay);
 		}
 	}
 
@@ -53,10 +53,10 @@ public class AudioManager : MonoBehaviour {
 		}
 	}
 
-	private void PlayLooped (AudioSource source, AudioClips.Clip clip, float volume) {
+	// at full volume, after the delay in seconds
+	private void PlayLooped (AudioSource source, AudioClips.Clip clip, float delay) {
 		source.clip = clips[(int) clip];
 		source.loop = true;
-		source.volume = volume;
-		source.Play();
+		source.PlayDelayed(delay);
 	}
 }

@@ -130,8 +130,8 @@ public class ScoreBlink : MonoBehaviour {
 
 		usedA = !usedA;
 		
-		previousScoreMesh.color = new Color(scoreColor.r, scoreColor.g, scoreColor.b, currentScore);
-		currentScoreMesh.color = new Color(scoreColor.r, scoreColor.g, scoreColor.b, nextAndPreviousScore);
+		previousScoreMesh.color = new Color(scoreColor.r, scoreColor.g, scoreColor.b, nextAndPreviousScore);
+		currentScoreMesh.color = new Color(scoreColor.r, scoreColor.g, scoreColor.b, currentScore);
 		nextScoreMesh.color = new Color(scoreColor.r, scoreColor.g, scoreColor.b, nextAndPreviousScore);
 	}
 

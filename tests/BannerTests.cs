@@ -34,8 +34,11 @@ public class BannerTests
 			Assert.Equal("StartUp", Application.loadedLevelName);
 			play.Run("click Banners OnCloseButtonClicked", "wait 0.2");
 			Assert.Equal("MainMenu", Application.loadedLevelName);
-			// the banner's end is tracked, and refused before TrackLoad
-			Assert.True(play.Logged("TrackLoad must be called first"));
+			// the load is tracked first, then the banner's end
+			Assert.False(play.Logged("TrackLoad must be called first"));
+			int version = play.Log.FindIndex(l => l.EndsWith("om_event_type=spsimplegames_version version=0.7u"));
+			int banner = play.Log.FindIndex(l => l.Contains("om_event_type=spsimplegames_banner banner_id=") && l.EndsWith(" clicked=0"));
+			Assert.True(version > 0 && version < banner);
 
 			play.Start(Path.Combine(Channels, "channel.json"), false);
 			play.Run("wait 0.5");

@@ -15,6 +15,7 @@ public class GameTests
 			string screen = play.Run("screen");
 			Assert.Contains("scene: MainMenu", screen);
 			Assert.Contains("TapToPlay: \"Tap to play\"", screen);
+			Assert.DoesNotContain("BestScore", screen);
 			Assert.True(play.Logged("Audio: play InGame (loop)"));
 		}
 	}
@@ -32,6 +33,9 @@ public class GameTests
 			Assert.True(ball.position.y > 20f);
 			Assert.True(ball.position.y > start + 70f);
 			Assert.Equal(((int)ball.position.y / 20).ToString(), Play.Find<TextMesh>("CurrentScore").text);
+			Assert.Equal(0.3f, Play.Find<TextMesh>("PreviousScore").color.a);
+			Assert.Equal(0.3f, Play.Find<TextMesh>("NextScore").color.a);
+			Assert.True(play.Logged("Audio: play BallSound (loop) volume 1.00"));
 		}
 	}
 
@@ -109,9 +113,11 @@ public class GameTests
 		}
 	}
 
-	private static Rigidbody CurrentBall()
+	// a number that the screen prints after the words given
+	private static float Shown(string screen, string words)
 	{
-		return Play.Find<PlayerLogic>("Ball").isActive ? Play.Find<Rigidbody>("Ball") : Play.Find<Rigidbody>("ReflectionBall");
+		int at = screen.IndexOf(words) + words.Length;
+		return float.Parse(screen.Substring(at, screen.IndexOfAny(new char[] { ' ', '\n' }, at) - at), System.Globalization.CultureInfo.InvariantCulture);
 	}
 
 	[Fact]
@@ -161,7 +167,7 @@ public class GameTests
 		}
 	}
 
-	// steers towards the next gap, through the side portal when it is too far
+	// steers towards the next gap that the screen shows, through the side portal when it is too far
 	[Fact]
 	public void ALongRunGoesThroughWallPortalsAndCeilingsOnPooledPieces()
 	{
@@ -171,18 +177,8 @@ public class GameTests
 			int clones = 0;
 			for (int frame = 0; frame < 2500; frame++)
 			{
-				Vector3 ball = CurrentBall().position;
-				Structure next = null;
-				foreach (GameObject go in Host.Objects())
-				{
-					Structure s = go.GetComponent<Structure>();
-					if (s != null && go.transform.position.y > ball.y + 0.6f && (next == null || go.transform.position.y < next.transform.position.y))
-					{
-						next = s;
-					}
-				}
-				float gap = (next.structureType - 2) * 4f * (next.transform.position.z < -10f ? -1f : 1f);
-				float dx = gap - ball.x;
+				string screen = play.Run("screen");
+				float dx = Shown(screen, " gap x ") - Shown(screen, "ball: x ");
 				play.Run(System.Math.Abs(dx) > 9f ? (dx > 0f ? "touch left" : "touch right") : (dx > 0.4f ? "touch right" : (dx < -0.4f ? "touch left" : "touch none")));
 				Host.RunFrame();
 				if (frame == 500)

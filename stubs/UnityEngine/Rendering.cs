@@ -150,10 +150,10 @@ namespace UnityEngine
 		public float pitch = 1f;
 		public bool isPlaying;
 
-		public void Play()
+		public void PlayDelayed(float delay)
 		{
 			isPlaying = true;
-			Debug.Log("Audio: play " + (clip == null ? "nothing" : clip.name) + (loop ? " (loop)" : string.Empty));
+			Debug.Log("Audio: play " + (clip == null ? "nothing" : clip.name) + (loop ? " (loop)" : string.Empty) + string.Format(" volume {0:F2}", volume) + (delay > 0f ? string.Format(" after {0:F2} s", delay) : string.Empty));
 		}
 
 		public void PlayOneShot(AudioClip once, float volumeScale)

@@ -20,6 +20,7 @@ namespace GalnoZa.SimpleGames
       PreloadScene();
 
       // Start the banner process
+      FindObjectOfType<EventTracker>().TrackLoad();
       bm.OnFinish += BannerFinished;
       bm.Launch();
     }
