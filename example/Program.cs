@@ -31,11 +31,14 @@ public static class Program
 				case "--channel":
 					channel = args[++i];
 					break;
+				case "--installed":
+					Host.installedPackages.Add(args[++i]);
+					break;
 				case "--seed":
 					UnityEngine.Random.seed = int.Parse(args[++i]);
 					break;
 				default:
-					Console.Error.WriteLine("options: --android --data DIR --channel FILE --seed N");
+					Console.Error.WriteLine("options: --android --data DIR --channel FILE --installed PACKAGE --seed N");
 					return 2;
 			}
 		}
@@ -61,6 +64,7 @@ public static class Program
 		Host.temporaryCachePath = Path.Combine(data, "cache");
 		Host.network = new OmniataServers(channel).Answer;
 		Physics.gravity = new Vector3(0f, 0.5f, 0f);
+		Host.bundleIdentifier = "com.galnoza.portalrun";
 		Scenes.Register();
 		Host.LoadScene(0, false);
 	}

@@ -46,27 +46,33 @@ public class BannerTests
 		}
 	}
 
+	// the package is installed on the device only where --android runs; elsewhere no package can be asked for
 	[Fact]
 	public void OnlyBannersWhoseModeAllowsThemShow()
 	{
 		foreach (bool android in new bool[] { false, true })
 		{
-			using (Play play = new Play(ChannelWith("Installed"), android))
+			foreach (bool installed in new bool[] { false, true })
 			{
-				play.Run("wait 0.1");
-				Assert.True(play.Logged("No showable banner found"));
-				Assert.Equal("MainMenu", Application.loadedLevelName);
-			}
-			using (Play play = new Play(ChannelWith("NotInstalled"), android))
-			{
-				play.Run("wait 0.5");
-				Assert.False(play.Logged("No showable banner found"));
-				Assert.True(GameObject.Find("BannerImage").activeInHierarchy);
-				if (android)
+				foreach (string mode in new string[] { "Installed", "NotInstalled" })
 				{
-					play.Run("click Banners OnBannerClicked", "wait 0.1");
-					Assert.True(play.Logged("Application.OpenURL: https://play.google.com/store/apps/details?id=com.example"));
-					Assert.Equal("MainMenu", Application.loadedLevelName);
+					using (Play play = new Play(ChannelWith(mode), android))
+					{
+						if (installed)
+						{
+							Host.installedPackages.Add("com.example");
+						}
+						play.Run("wait 0.5");
+						bool shows = (mode == "Installed") == (android && installed);
+						Assert.Equal(!shows, play.Logged("No showable banner found"));
+						Assert.Equal(shows ? "StartUp" : "MainMenu", Application.loadedLevelName);
+						if (shows && android)
+						{
+							play.Run("click Banners OnBannerClicked", "wait 0.1");
+							Assert.True(play.Logged("Application.OpenURL: https://play.google.com/store/apps/details?id=com.example"));
+							Assert.Equal("MainMenu", Application.loadedLevelName);
+						}
+					}
 				}
 			}
 		}
@@ -109,13 +115,14 @@ public class BannerTests
 	}
 
 	[Fact]
-	public void AClickedBannerSendsAnInstallWithItsMarketingKey()
+	public void OnAndroidTheLoadCarriesTheDeviceAndAClickedBannerSendsAnInstallWithItsMarketingKey()
 	{
-		using (Play play = new Play(Path.Combine(Channels, "channel.json"), false))
+		using (Play play = new Play(Path.Combine(Channels, "channel.json"), true))
 		{
 			play.Run("scene SimpleGamesSample", "wait 0.5", "click Banners OnBannerClicked", "wait 0.1");
+			Assert.True(play.Logged("om_platform=Android om_device=PC om_android_id=" + SystemInfo.deviceUniqueIdentifier.Substring(0, 16) + " om_android_serial=" + Host.androidSerial + " om_android_device=" + Host.androidDevice + " om_android_hardware=" + Host.androidHardware));
 			Assert.True(play.Logged("Acquirer received: api_key=marketing-"));
-			Assert.True(play.Logged(" om_event_type=ad_install om_campaign=MiniGames om_partner=GalnoZa om_silent=1"));
+			Assert.True(play.Logged(" om_event_type=ad_install om_publisher=com.galnoza.portalrun om_campaign=MiniGames om_partner=GalnoZa om_silent=1"));
 			Assert.True(play.Logged("om_event_type=spsimplegames_banner banner_id="));
 			play.Run("wait 0.5");
 			Assert.NotEqual(Quaternion.identity, GameObject.Find("Box").transform.rotation);

@@ -35,6 +35,13 @@ namespace UnityEngine
 		public static string persistentDataPath = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "unity-persistent");
 		public static string temporaryCachePath = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "unity-cache");
 		public static string deviceUniqueIdentifier = DeviceId();
+		// the Android device: the game's package, the device's serial and names (its android id is taken from
+		// deviceUniqueIdentifier), and the packages installed on it
+		public static string bundleIdentifier = string.Empty;
+		public static string androidSerial = "EMULATOR0X0X0X0";
+		public static string androidDevice = "generic_x86_64";
+		public static string androidHardware = "ranchu";
+		public static HashSet<string> installedPackages = new HashSet<string>();
 		// answers an http(s) URL: its bytes, null while the answer is still coming, or an exception for an error
 		public static Func<string, byte[]> network;
 		public static bool quitRequested;
@@ -88,6 +95,8 @@ namespace UnityEngine
 			platform = RuntimePlatform.LinuxPlayer;
 			systemLanguage = SystemLanguage.English;
 			deviceUniqueIdentifier = DeviceId();
+			bundleIdentifier = string.Empty;
+			installedPackages.Clear();
 			loadedLevel = -1;
 			loadedLevelName = string.Empty;
 			Time.time = 0f;

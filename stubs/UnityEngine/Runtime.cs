@@ -1,6 +1,6 @@
 // Stand-in for Unity's UnityEngine runtime services (Unity cannot be had here): Application and its
 // scene loading, Time, Screen, Input, PlayerPrefs kept in a file, Resources read from disk,
-// SystemInfo, Debug, and AndroidJavaClass failing as on a desktop player.
+// SystemInfo, Debug, and AndroidJavaClass: a plain Android device on Android, failing elsewhere.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -310,33 +310,74 @@ namespace UnityEngine
 		}
 	}
 
-	// There is no Java VM on a desktop player: every call fails
+	// Unity's Java bridge. On Android it is a plain device that answers the calls the game makes from the
+	// host's settings; elsewhere there is no Java VM and every call fails, as on a desktop player.
 	public class AndroidJavaObject
 	{
-		public AndroidJavaObject()
+		private readonly string className;
+
+		internal AndroidJavaObject(string className)
 		{
-			throw new Exception("Java VM is not available on this platform");
+			if (Host.platform != RuntimePlatform.Android)
+			{
+				throw new Exception("Java VM is not available on this platform");
+			}
+			this.className = className;
 		}
 
 		public T Call<T>(string methodName, params object[] args)
 		{
-			throw new Exception("Java VM is not available on this platform");
+			return (T)Answer(className + "." + methodName, args);
 		}
 
 		public T CallStatic<T>(string methodName, params object[] args)
 		{
-			throw new Exception("Java VM is not available on this platform");
+			return (T)Answer(className + "." + methodName, args);
 		}
 
 		public T GetStatic<T>(string fieldName)
 		{
-			throw new Exception("Java VM is not available on this platform");
+			return (T)Answer(className + "." + fieldName, null);
+		}
+
+		private static object Answer(string member, object[] args)
+		{
+			switch (member)
+			{
+				case "com.unity3d.player.UnityPlayer.currentActivity":
+					return new AndroidJavaObject("android.app.Activity");
+				case "android.app.Activity.getPackageName":
+					return Host.bundleIdentifier;
+				case "android.app.Activity.getPackageManager":
+					return new AndroidJavaObject("android.content.pm.PackageManager");
+				case "android.app.Activity.getContentResolver":
+					return new AndroidJavaObject("android.content.ContentResolver");
+				case "android.content.pm.PackageManager.getLaunchIntentForPackage":
+					if (Host.installedPackages.Contains((string)args[0]))
+					{
+						return new AndroidJavaObject("android.content.Intent");
+					}
+					throw new Exception("java.lang.NullPointerException: no launch intent for " + args[0]);
+				case "android.provider.Settings$Secure.getString":
+					if ((string)args[1] == "android_id")
+					{
+						return Host.deviceUniqueIdentifier.Substring(0, 16);
+					}
+					break;
+				case "android.os.Build.SERIAL":
+					return Host.androidSerial;
+				case "android.os.Build.DEVICE":
+					return Host.androidDevice;
+				case "android.os.Build.HARDWARE":
+					return Host.androidHardware;
+			}
+			throw new Exception("java.lang.NoSuchMethodError: " + member);
 		}
 	}
 
 	public class AndroidJavaClass : AndroidJavaObject
 	{
-		public AndroidJavaClass(string className)
+		public AndroidJavaClass(string className) : base(className)
 		{
 		}
 	}
