@@ -674,11 +674,6 @@ namespace UnityEngine
 
 		public bool isDone { get; internal set; }
 
-		public float progress
-		{
-			get { return isDone ? 1f : 0.9f; }
-		}
-
 		public bool allowSceneActivation
 		{
 			get { return allow; }

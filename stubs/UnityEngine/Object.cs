@@ -106,10 +106,6 @@ namespace UnityEngine
 		public string tag = "Untagged";
 		public int layer;
 
-		public GameObject() : this("New Game Object")
-		{
-		}
-
 		public GameObject(string name, params Type[] components)
 		{
 			this.name = name;
@@ -129,11 +125,6 @@ namespace UnityEngine
 		public Transform transform
 		{
 			get { return transformValue; }
-		}
-
-		public bool activeSelf
-		{
-			get { return activeSelfValue; }
 		}
 
 		public bool activeInHierarchy
@@ -255,17 +246,6 @@ namespace UnityEngine
 			set { go.name = value; }
 		}
 
-		public string tag
-		{
-			get { return go.tag; }
-			set { go.tag = value; }
-		}
-
-		public Component GetComponent(Type type)
-		{
-			return go.GetComponent(type);
-		}
-
 		public T GetComponent<T>() where T : class
 		{
 			return go.GetComponent<T>();
@@ -314,11 +294,6 @@ namespace UnityEngine
 		public Transform root
 		{
 			get { return parentValue == null ? this : parentValue.root; }
-		}
-
-		public int childCount
-		{
-			get { return children.Count; }
 		}
 
 		public Vector3 localPosition

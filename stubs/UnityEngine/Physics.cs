@@ -9,8 +9,6 @@ namespace UnityEngine
 	public class Rigidbody : Component
 	{
 		public Vector3 velocity;
-		public float mass = 1f;
-		public bool useGravity = true;
 		public bool isKinematic;
 
 		public Vector3 position
@@ -28,13 +26,12 @@ namespace UnityEngine
 		// ForceMode.Force: the force acts over one fixed step
 		public void AddForce(Vector3 force)
 		{
-			velocity += force * (Time.fixedDeltaTime / mass);
+			velocity += force * Time.fixedDeltaTime;
 		}
 	}
 
 	public class Collider : Component
 	{
-		public bool enabled = true;
 		public bool isTrigger;
 
 		public Rigidbody attachedRigidbody
@@ -85,9 +82,6 @@ namespace UnityEngine
 					return false;
 				}
 			}
-			hitInfo.distance = near;
-			hitInfo.point = ray.origin + ray.direction * near;
-			hitInfo.collider = this;
 			return true;
 		}
 	}
@@ -109,13 +103,6 @@ namespace UnityEngine
 
 	public class Collision
 	{
-		public Collider collider;
-		public Rigidbody rigidbody;
-
-		public GameObject gameObject
-		{
-			get { return collider.gameObject; }
-		}
 	}
 
 	public static class Physics
@@ -137,7 +124,7 @@ namespace UnityEngine
 				{
 					Collider collider = c as Collider;
 					Rigidbody body = c as Rigidbody;
-					if (collider != null && collider.enabled)
+					if (collider != null)
 					{
 						colliders.Add(collider);
 					}
@@ -150,10 +137,7 @@ namespace UnityEngine
 			float dt = Time.fixedDeltaTime;
 			foreach (Rigidbody body in moving)
 			{
-				if (body.useGravity)
-				{
-					body.velocity += gravity * dt;
-				}
+				body.velocity += gravity * dt;
 				body.position += body.velocity * dt;
 			}
 			// each collider's body and box, once a step
@@ -208,10 +192,7 @@ namespace UnityEngine
 			}
 			else
 			{
-				Collision collision = new Collision();
-				collision.collider = other;
-				collision.rigidbody = other.attachedRigidbody;
-				Host.SendToObject(self.gameObject, "OnCollisionEnter", collision);
+				Host.SendToObject(self.gameObject, "OnCollisionEnter", new Collision());
 			}
 		}
 

@@ -18,19 +18,12 @@ namespace UnityEngine
 
 		public Color color
 		{
-			get { return GetColor("_Color"); }
 			set { SetColor("_Color", value); }
 		}
 
 		public void SetColor(string propertyName, Color value)
 		{
 			colors[propertyName] = value;
-		}
-
-		public Color GetColor(string propertyName)
-		{
-			Color value;
-			return colors.TryGetValue(propertyName, out value) ? value : Color.white;
 		}
 	}
 
@@ -62,11 +55,9 @@ namespace UnityEngine
 	public class ParticleSystem : Component
 	{
 		public Color startColor;
-		public bool isPlaying;
 
 		public void Play()
 		{
-			isPlaying = true;
 		}
 	}
 

@@ -1,6 +1,7 @@
 // Stand-in for Unity's UnityEngine runtime services (Unity cannot be had here): Application and its
 // scene loading, Time, Screen, Input, PlayerPrefs kept in a file, Resources read from disk,
-// SystemInfo, Debug, and AndroidJavaClass: a plain Android device on Android, failing elsewhere.
+// SystemInfo, Debug, iPhone (no advertising id on a desktop player), and AndroidJavaClass: a plain
+// Android device on Android, failing elsewhere.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -17,16 +18,7 @@ namespace UnityEngine
 	public enum SystemLanguage
 	{
 		English,
-		Spanish,
-		French,
-		German,
-		Italian,
-		Korean,
-		Chinese,
-		Japanese,
-		Russian,
-		Portuguese,
-		Unknown
+		Korean
 	}
 
 	public enum KeyCode

@@ -68,7 +68,6 @@ namespace UnityEngine
 
 		public static ISocialPlatform Active
 		{
-			get { return active; }
 			set { active = value; }
 		}
 

@@ -68,13 +68,6 @@ namespace UnityEngine
 
 	public struct UIVertex
 	{
-		public Vector3 position;
-		public Color32 color;
-	}
-
-	public struct Color32
-	{
-		public byte r, g, b, a;
 	}
 }
 
@@ -109,13 +102,6 @@ namespace UnityEngine.UI
 
 		protected virtual void OnFillVBO(List<UIVertex> vbo)
 		{
-			Rect r = GetPixelAdjustedRect();
-			foreach (Vector2 corner in new Vector2[] { new Vector2(r.x, r.y), new Vector2(r.x, r.y + r.height), new Vector2(r.x + r.width, r.y + r.height), new Vector2(r.x + r.width, r.y) })
-			{
-				UIVertex v = new UIVertex();
-				v.position = corner;
-				vbo.Add(v);
-			}
 		}
 	}
 
@@ -148,13 +134,11 @@ namespace UnityEngine.UI
 
 		public AspectMode aspectMode
 		{
-			get { return mode; }
 			set { mode = value; Layout(); }
 		}
 
 		public float aspectRatio
 		{
-			get { return ratio; }
 			set { ratio = value; Layout(); }
 		}
 
