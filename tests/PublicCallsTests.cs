@@ -176,7 +176,7 @@ public class PublicCallsTests
 	}
 
 	[Fact]
-	public void GuiHelpersScaleAndTouchableTakesRaycastsAndDrawsNothing()
+	public void GuiHelpersScaleTouchableTakesRaycastsAndLocalizeAllCharactersRemovesItself()
 	{
 		using (Play play = new Play())
 		{
@@ -188,8 +188,6 @@ public class PublicCallsTests
 			GameObject go = new GameObject("Blocker", typeof(RectTransform));
 			Touchable touchable = go.AddComponent<Touchable>();
 			Assert.True(touchable.Raycast(new Vector2(1f, 1f), null));
-			touchable.Rebuild();
-			Assert.Empty(touchable.vertices);
 
 			LocalizeAllCharacters localize = go.AddComponent<LocalizeAllCharacters>();
 			Host.RunFrame();

@@ -76,8 +76,6 @@ namespace UnityEngine.UI
 	public class Graphic : MonoBehaviour
 	{
 		public Color color = Color.white;
-		// the vertices of the last rebuild
-		public List<UIVertex> vertices = new List<UIVertex>();
 
 		public RectTransform rectTransform
 		{
@@ -92,12 +90,6 @@ namespace UnityEngine.UI
 		public virtual bool Raycast(Vector2 sp, Camera eventCamera)
 		{
 			return false;
-		}
-
-		public void Rebuild()
-		{
-			vertices.Clear();
-			OnFillVBO(vertices);
 		}
 
 		protected virtual void OnFillVBO(List<UIVertex> vbo)
