@@ -101,7 +101,7 @@ public static class Program
 				break;
 			case "mouse":
 				string[] xy = argument.Split(' ');
-				Host.mousePosition = new Vector3(float.Parse(xy[0]), float.Parse(xy[1]), 0f);
+				Host.mousePosition = new Vector3(float.Parse(xy[0], System.Globalization.CultureInfo.InvariantCulture), float.Parse(xy[1], System.Globalization.CultureInfo.InvariantCulture), 0f);
 				Host.mouseDown = true;
 				Host.RunFrame();
 				break;

@@ -179,8 +179,14 @@ public class CommonApp : MonoBehaviour
             op.allowSceneActivation = true;
             if (additive)
             {
-                SceneLoaded(scene);
+                Instance.StartCoroutine(Instance.SceneLoadedWhenDone(op, scene));
             }
         };
+    }
+
+    IEnumerator SceneLoadedWhenDone(AsyncOperation op, Scenes scene)
+    {
+        yield return op;
+        SceneLoaded(scene);
     }
 }

@@ -41,6 +41,8 @@ public class GameNetworkingTest : MonoBehaviour {
 	
 	private int inputScore = 5000;
 
+	private string inputScoreText = "5000";
+
 	int baseWidth = 480;
 
 	int baseHeight = 600;
@@ -101,7 +103,7 @@ public class GameNetworkingTest : MonoBehaviour {
 			if(GameNetwork.Instance.IsInitializing()){
 				
 			}else if(GUILayout.Button("Initialize game network")){
-				GUILayout.Label("Game network initializing...");
+				this.lastMessage = "Game network initializing...";
 				GameNetwork.Instance.Initialize();
 			}
 		}else{
@@ -156,7 +158,9 @@ public class GameNetworkingTest : MonoBehaviour {
 				if(GUILayout.Button("Send this score ->")){
 					Leaderboard.Instance.SendScore(this.leaderboards[lbSelected], this.inputScore);
 				}
-				int.TryParse(GUILayout.TextField(this.inputScore.ToString("F0")), out this.inputScore);
+				this.inputScoreText = GUILayout.TextField(this.inputScoreText);
+				int score;
+				if(int.TryParse(this.inputScoreText, out score))this.inputScore = score;
 			GUILayout.EndHorizontal();
 			GUILayout.BeginHorizontal();
 				if(GUILayout.Button("Open this leaderboard UI")){

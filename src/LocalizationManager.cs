@@ -113,6 +113,7 @@ public class LocalizationManager : MonoBehaviour {
 	// set current font to use stylized letters
 	private void SetLanguageFont(string newLanguage)
 	{
+		currentFont = -1;
 		for (int i=0; i < font.Length; i++)
 		{
 			if (newLanguage.Equals(font[i].name.ToString().ToLowerInvariant()))

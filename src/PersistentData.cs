@@ -72,10 +72,16 @@ public class PersistentData : MonoBehaviour
 			FileStream fs = new FileStream (filePath, FileMode.Open, FileAccess.Read);
 			CryptoStream decStream = new CryptoStream (fs, serviceProvider.CreateDecryptor(algorithm.Key, algorithm.IV), CryptoStreamMode.Read);
 			StreamReader reader = new StreamReader(decStream);
-            bestScore = int.Parse(reader.ReadLine());
-            reader.Close();
-			decStream.Close();
-			fs.Close();
+			try
+			{
+				bestScore = int.Parse(reader.ReadLine());
+			}
+			finally
+			{
+				reader.Close();
+				decStream.Close();
+				fs.Close();
+			}
 		}
 		else
 		{

@@ -86,6 +86,7 @@ public class ScreenshotMaker : MonoBehaviour
 
 		RenderTexture.active = null;
 		withCamera.targetTexture = null;
+		Destroy(rt);
 
 		withCamera.enabled = originalEnabled;
 

@@ -52,6 +52,7 @@ public static class Sharing
 		yield return SharingPluginManager.Instance.StartCoroutine(getScreenShotTexture((tex) => {
 			string path = Path.Combine(Application.persistentDataPath, filename);
 			File.WriteAllBytes (path, tex.EncodeToPNG ());
+			UnityEngine.Object.Destroy(tex);
 			if (completionHandler != null)
 			{
 				completionHandler(path);

@@ -76,6 +76,15 @@ public class BannerTests
 				}
 			}
 		}
+		// a banner whose image fails to download does not show
+		string failing = ChannelWith("Always");
+		File.WriteAllText(failing, File.ReadAllText(failing).Replace("banner_always.png", "missing.png"));
+		using (Play play = new Play(failing, false))
+		{
+			play.Run("wait 0.5");
+			Assert.True(play.Logged("No showable banner found"));
+			Assert.Equal("MainMenu", Application.loadedLevelName);
+		}
 	}
 
 	[Fact]
@@ -111,6 +120,19 @@ public class BannerTests
 
 			play.Run("mouse 10 10", "mouse 240 400");
 			Assert.Single(play.Log.FindAll(l => l.Contains("om_event_type=spsimplegames_score value=100")));
+
+			// the revenue goes out with a decimal point whatever the device's culture
+			System.Globalization.CultureInfo culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+			System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+			try
+			{
+				UnityEngine.Object.FindObjectOfType<GalnoZa.SimpleGames.EventTracker>().TrackPurchase(1.5f, "EUR");
+			}
+			finally
+			{
+				System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+			}
+			Assert.True(play.Logged("om_event_type=om_revenue total=1.5 currency_code=EUR"));
 		}
 	}
 

@@ -45,6 +45,12 @@ public class NetworkingTests
 			Assert.True(play.Logged("Reported 100000 steps of 100000 for ACHIEVEMENT_ID_1"));
 			Assert.True(play.Logged("Send 5000 score to leaderboardLEADERBOARD_ID_1"));
 			Assert.Equal(100d, Achievement.Instance.GetAchievementCompletedPercent("ACHIEVEMENT_ID_1"));
+
+			// a lower score sent later leaves the unsent best score pending
+			StorageLeaderboard store = new StorageLeaderboard();
+			store.UpdateStatus("LEADERBOARD_ID_2", 9000, false);
+			store.UpdateStatus("LEADERBOARD_ID_2", 100, true);
+			Assert.True(store.GetLeaderboard("LEADERBOARD_ID_2").IsPending());
 		}
 	}
 

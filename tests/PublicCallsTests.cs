@@ -101,6 +101,14 @@ public class PublicCallsTests
 			Host.RunFrame();
 			Assert.Equal("EndGameMenu", Application.loadedLevelName);
 			Assert.Equal("EndGameMenu MainMenu EndGameMenu EndGameMenu ", heard);
+			bool inPlace = false;
+			CommonApp.Instance.onSceneLoaded += scene => inPlace = GameObject.Find("TapToPlay") != null;
+			activate = CommonApp.LoadSceneAsyncPreloading(CommonApp.Scenes.MainMenu, true);
+			play.Run("wait 0.5");
+			activate();
+			play.Run("wait 0.1");
+			Assert.True(inPlace);
+			Assert.Equal("EndGameMenu MainMenu EndGameMenu EndGameMenu MainMenu ", heard);
 
 			GameObject prefab = new GameObject("Prefab");
 			Host.MakeAsset(prefab);

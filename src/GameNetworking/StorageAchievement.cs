@@ -158,8 +158,7 @@ namespace GameNetworking {
         }
         
         private bool FinishedReading(BinaryReader r) {
-            int num = r.PeekChar();
-            return (num == -1);
+            return (r.BaseStream.Position >= r.BaseStream.Length);
         }
         
         private int GetUniqueHash() {

@@ -21,7 +21,7 @@ namespace GameNetworking {
             StorageLeaderboard.StoredLeaderboard y = leaderboard.Clone();
             leaderboard.maxScore = (score > leaderboard.maxScore) ? score : leaderboard.maxScore;
             leaderboard.minScore = (score < leaderboard.minScore) ? score : leaderboard.minScore;
-            leaderboard.pending = (sentStatus == false);
+            leaderboard.pending = (sentStatus == false) || (y.pending && ((score < leaderboard.maxScore) || (score > leaderboard.minScore)));
             if ((leaderboard != y)) {
                 this.Save();
             }
@@ -132,8 +132,7 @@ namespace GameNetworking {
         }
         
         private bool FinishedReading(BinaryReader r) {
-            int num = r.PeekChar();
-            return (num == -1);
+            return (r.BaseStream.Position >= r.BaseStream.Length);
         }
         
         private int GetUniqueHash() {

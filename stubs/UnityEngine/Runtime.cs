@@ -349,7 +349,7 @@ namespace UnityEngine
 					{
 						return new AndroidJavaObject("android.content.Intent");
 					}
-					throw new Exception("java.lang.NullPointerException: no launch intent for " + args[0]);
+					return null;
 				case "android.provider.Settings$Secure.getString":
 					if ((string)args[1] == "android_id")
 					{

@@ -84,6 +84,7 @@ namespace UnityEngine
 			return png.ToArray();
 		}
 
+		// Data that is not a PNG (none at all after a failed download) gives Unity's small placeholder image
 		internal static Texture2D FromPNG(byte[] bytes)
 		{
 			if (bytes == null || bytes.Length < 24 || bytes[1] != 'P' || bytes[2] != 'N' || bytes[3] != 'G')
@@ -207,7 +208,7 @@ namespace UnityEngine
 
 		public Texture2D texture
 		{
-			get { return data == null ? null : Texture2D.FromPNG(data); }
+			get { return Texture2D.FromPNG(data); }
 		}
 
 		public static string EscapeURL(string s)

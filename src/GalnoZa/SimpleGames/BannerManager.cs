@@ -345,7 +345,7 @@ namespace GalnoZa.SimpleGames
             WWW www = PrepareDownload(url, ConfigCacheTime);
             yield return StartCoroutine(ExecuteDownload(www));
 #pragma warning disable 219
-            if ((www != null) && (www.isDone) && (www.text != null))
+            if ((www != null) && (www.isDone) && String.IsNullOrEmpty(www.error) && (www.text != null))
             {
                 _configJson = www.text;
                 Log("config downloaded: " + _configJson);
@@ -358,7 +358,7 @@ namespace GalnoZa.SimpleGames
             WWW www = PrepareDownload(url, ImageCacheTime);
             yield return StartCoroutine(ExecuteDownload(www));
 #pragma warning disable 219
-            if ((www != null) && (www.isDone) && (www.texture != null))
+            if ((www != null) && (www.isDone) && String.IsNullOrEmpty(www.error) && (www.texture != null))
             {
                 texture.texture = www.texture;
             }
@@ -439,7 +439,7 @@ namespace GalnoZa.SimpleGames
                     AndroidJavaObject currentActivity = up.GetStatic<AndroidJavaObject>("currentActivity");
                     AndroidJavaObject packageManager = currentActivity.Call<AndroidJavaObject>("getPackageManager");
 
-                    packageManager.Call<AndroidJavaObject>("getLaunchIntentForPackage", banner.AndroidPackage);
+                    hasApp = packageManager.Call<AndroidJavaObject>("getLaunchIntentForPackage", banner.AndroidPackage) != null;
                 }
                 catch (Exception)
                 {

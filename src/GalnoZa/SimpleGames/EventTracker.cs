@@ -120,7 +120,7 @@ namespace GalnoZa.SimpleGames
         public void TrackLoad()
         {
             var data = new Dictionary<string, string>();
-            data.Add("om_os_version", _unityDeviceInfo.Os.Replace(" ", "%2"));
+            data.Add("om_os_version", _unityDeviceInfo.Os);
             data.Add("om_platform", _unityDeviceInfo.Platform);
             data.Add("om_device", _unityDeviceInfo.Model);
             data.Add("om_android_id", _unityDeviceInfo.getAndroidId());
@@ -216,7 +216,7 @@ namespace GalnoZa.SimpleGames
         public void TrackPurchase(float amount, string currency)
         {
             var data = new Dictionary<string, string>();
-            data.Add("total", amount.ToString());
+            data.Add("total", amount.ToString(System.Globalization.CultureInfo.InvariantCulture));
             data.Add("currency_code", currency);
 
             StartCoroutine(TrackEventCoroutine(kRevenueEventName, data));
