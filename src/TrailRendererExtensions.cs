@@ -1,12 +1,12 @@
 using System.Collections;
 using UnityEngine;
 
-public static class TrainRendererExtensions {
-	public static void Reset (this UnityEngine.TrailRenderer trail, MonoBehaviour instance) {
+public static class TrailRendererExtensions {
+	public static void Reset (this TrailRenderer trail, MonoBehaviour instance) {
 		instance.StartCoroutine(ResetTrail(trail));
 	}
 
-	private static IEnumerator ResetTrail (UnityEngine.TrailRenderer trail) {
+	private static IEnumerator ResetTrail (TrailRenderer trail) {
 		var trailTime = trail.time;
 		trail.time = 0f;
 		while (trailTime > trail.time) {
