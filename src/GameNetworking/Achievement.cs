@@ -16,8 +16,8 @@ namespace GameNetworking {
         
         public static Achievement Instance {
             get {
-                if ((instance == null)) {
-                    if ((Application.platform == RuntimePlatform.Android)) {
+                if (instance == null) {
+                    if (Application.platform == RuntimePlatform.Android) {
                         instance = new AchievementGPLAY();
                     }
                     else {
@@ -62,7 +62,7 @@ namespace GameNetworking {
         }
         
         private void Reported(bool success) {
-            if ((this.onProgressReported != null)) {
+            if (this.onProgressReported != null) {
                 this.onProgressReported(success);
             }
         }
@@ -70,12 +70,12 @@ namespace GameNetworking {
         // After a sign-in: take the platform's progress, then send what is pending
         private void SignedIn(bool success) {
             if (success) {
-                Social.LoadAchievements(((Action<IAchievement[]>)((IAchievement[] achievements) => {
+                Social.LoadAchievements((IAchievement[] achievements) => {
                     this.stored.MergeAchievements(achievements);
                     if (this.ShouldSendPendingAchievements()) {
-                        this.stored.SendPendingAchievemetns();
+                        this.stored.SendPendingAchievements();
                     }
-                })));
+                });
             }
         }
     }

@@ -20,14 +20,13 @@ namespace GameNetworking {
         public override void ReportProgress(string achievementId, int steps, int ofTotal) {
 			// Report only if signed in
             if (GameNetwork.Instance.IsSignedIn()) {
-                if ((steps >= ofTotal)) {
+                if (steps >= ofTotal) {
                     this.Report(achievementId, 100);
                 }
                 else {
-                    PlayGamesPlatform.Instance.IncrementAchievement(achievementId, steps, ((Action<bool>)((bool success) => {
+                    PlayGamesPlatform.Instance.IncrementAchievement(achievementId, steps, (bool success) => {
                         this.ProgressReported(achievementId, steps, ofTotal, success);
-                        return;
-                    })));
+                    });
                 }
             }
             else {
@@ -46,10 +45,9 @@ namespace GameNetworking {
         private void Report(string achievementId, double totalPercent) {
 			// Report only if signed in
             if (GameNetwork.Instance.IsSignedIn()) {
-                PlayGamesPlatform.Instance.ReportProgress(achievementId, totalPercent, ((Action<bool>)((bool success) => {
+                PlayGamesPlatform.Instance.ReportProgress(achievementId, totalPercent, (bool success) => {
                     this.ProgressReported(achievementId, totalPercent, success);
-                    return;
-                })));
+                });
             }
             else {
                 this.ProgressReported(achievementId, totalPercent, false);

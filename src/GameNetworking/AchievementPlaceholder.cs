@@ -10,19 +10,19 @@ namespace GameNetworking {
         
         public override void ReportProgress(string achievementId, int steps, int ofTotal) {
             // Placeholder for achievement reporting
-            Debug.Log(("Reported " + (steps + (" steps of " + (ofTotal + (" for " + achievementId))))));
+            Debug.Log("Reported " + steps + " steps of " + ofTotal + " for " + achievementId);
             this.ProgressReported(achievementId, steps, ofTotal, GameNetwork.Instance.IsSignedIn());
         }
         
         public override void Unlock(string achievementId) {
             // Placeholder for achievement unlocking
-            Debug.Log(("Unlocked achievement " + achievementId));
+            Debug.Log("Unlocked achievement " + achievementId);
             this.ProgressReported(achievementId, 100d, GameNetwork.Instance.IsSignedIn());
         }
         
         public override void Reveal(string achievementId) {
             // Placeholder for revelating
-            Debug.Log(("Revealed achievement " + achievementId));
+            Debug.Log("Revealed achievement " + achievementId);
             this.ProgressReported(achievementId, 0d, GameNetwork.Instance.IsSignedIn());
         }
         

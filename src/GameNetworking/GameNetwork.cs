@@ -22,8 +22,8 @@ namespace GameNetworking {
         
         public static GameNetwork Instance {
             get {
-                if ((instance == null)) {
-                    if ((Application.platform == RuntimePlatform.Android)) {
+                if (instance == null) {
+                    if (Application.platform == RuntimePlatform.Android) {
                         instance = new GameNetworkGPLAY();
                     }
                     else {
@@ -62,7 +62,7 @@ namespace GameNetworking {
         public abstract GameNetwork.Provider GetProvider();
         
         protected void PlatformInitialized(bool success) {
-            if ((this.onInitialize != null)) {
+            if (this.onInitialize != null) {
                 this.onInitialize(success);
             }
         }

@@ -21,7 +21,7 @@ namespace GameNetworking {
         
         public override void Initialize() {
             // Initialize only once
-            if ((this.isInitialized == false)) {
+            if (!this.isInitialized) {
                 PlayGamesPlatform.Activate();
                 this.gplay = PlayGamesPlatform.Instance;
                 this.isInitialized = true;
@@ -42,14 +42,13 @@ namespace GameNetworking {
         public override void SignIn() {
             this.isAuthenticating = true;
 			// Authenticate to google play services
-            this.gplay.Authenticate(((Action<bool>)((bool success) => {
+            this.gplay.Authenticate((bool success) => {
 				this.isAuthenticating = false;
-                Debug.Log(("User signed in with google play: " + success));
-                if ((this.onSignedIn != null)) {
+                Debug.Log("User signed in with google play: " + success);
+                if (this.onSignedIn != null) {
                     this.onSignedIn(success);
                 }
-                return;
-            })));
+            });
         }
         
         public override bool IsSigningIn() {
@@ -59,7 +58,7 @@ namespace GameNetworking {
         public override void SignOut() {
 			// Signout
             this.gplay.SignOut();
-            if ((this.onSignedOut != null)) {
+            if (this.onSignedOut != null) {
                 this.onSignedOut();
             }
         }

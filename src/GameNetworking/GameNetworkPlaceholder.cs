@@ -14,7 +14,7 @@ namespace GameNetworking {
         }
         
         public override void Initialize() {
-            if ((this.initialized == false)) {
+            if (!this.initialized) {
                 this.initialized = true;
                 Achievement.Instance.Initialize();
                 Leaderboard.Instance.Initialize();
@@ -41,7 +41,7 @@ namespace GameNetworking {
         public override void SignIn() {
             // Placeholder for user signing in (true or false)
             this.signedIn = true;
-            if ((this.onSignedIn != null)) {
+            if (this.onSignedIn != null) {
                 this.onSignedIn(true);
             }
         }
@@ -49,7 +49,7 @@ namespace GameNetworking {
         public override void SignOut() {
             // Placeholder for user signing out
             this.signedIn = false;
-            if ((this.onSignedOut != null)) {
+            if (this.onSignedOut != null) {
                 this.onSignedOut();
             }
         }

@@ -15,8 +15,8 @@ namespace GameNetworking {
         
         public static Leaderboard Instance {
             get {
-                if ((instance == null)) {
-                    if ((Application.platform == RuntimePlatform.Android)) {
+                if (instance == null) {
+                    if (Application.platform == RuntimePlatform.Android) {
                         instance = new LeaderboardGPLAY();
                     }
                     else {
@@ -46,13 +46,13 @@ namespace GameNetworking {
         
         protected void ScoreSent(string leaderboardId, long score, bool success) {
             this.stored.UpdateStatus(leaderboardId, score, success);
-            if ((this.onScoreSent != null)) {
+            if (this.onScoreSent != null) {
                 this.onScoreSent(success);
             }
         }
         
         private void SignedIn(bool success) {
-            if ((success && this.ShouldSendPendingLeaderboards())) {
+            if (success && this.ShouldSendPendingLeaderboards()) {
                 this.stored.SendPendingLeaderboards();
             }
         }

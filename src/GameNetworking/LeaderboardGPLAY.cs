@@ -25,10 +25,9 @@ namespace GameNetworking {
         }
         
         public override void SendScore(string leaderboardId, long score) {
-            Social.ReportScore(score, leaderboardId, ((Action<bool>)((bool success) => {
+            Social.ReportScore(score, leaderboardId, (bool success) => {
                 this.ScoreSent(leaderboardId, score, success);
-                return;
-            })));
+            });
         }
         
         protected override bool ShouldSendPendingLeaderboards() {

@@ -12,7 +12,7 @@ namespace GameNetworking {
         public override void SendScore(string leaderboardId, long score) {
             // Placeholder for leaderboard, to send scores.
             if (GameNetwork.Instance.IsSignedIn()) {
-                Debug.Log(("Send " + (score + (" score to leaderboard" + leaderboardId))));
+                Debug.Log("Send " + score + " score to leaderboard" + leaderboardId);
                 this.ScoreSent(leaderboardId, score, true);
             }
             else {
@@ -32,7 +32,7 @@ namespace GameNetworking {
         
         public override void OpenUI(string leaderboardId) {
             // Placeholder for leaderboards UI
-            Debug.Log(("Opened " + (leaderboardId + " leaderboard UI")));
+            Debug.Log("Opened " + leaderboardId + " leaderboard UI");
         }
     }
 }

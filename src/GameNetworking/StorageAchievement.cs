@@ -17,14 +17,12 @@ namespace GameNetworking {
         }
         
         public void UpdateStatus(string achievementId, double percent, bool sentStatus) {
-            int num = Mathf.RoundToInt(((float)(percent * 1000)));
-            int ofTotal = 100000;
-            this.UpdateStatus(achievementId, num, ofTotal, sentStatus);
+            this.UpdateStatus(achievementId, Mathf.RoundToInt((float)(percent * 1000)), 100000, sentStatus);
         }
         
         public void UpdateStatus(string achievementId, int steps, int ofTotal, bool sentStatus) {
-            StorageAchievement.StoredAchievement achievement = this.GetAchievement(achievementId);
-            StorageAchievement.StoredAchievement y = achievement.Clone();
+            StoredAchievement achievement = this.GetAchievement(achievementId);
+            StoredAchievement before = achievement.Clone();
             if (sentStatus) {
                 achievement.sentSteps = Mathf.Clamp(steps + achievement.sentSteps, 0, ofTotal);
             }
@@ -32,10 +30,10 @@ namespace GameNetworking {
                 achievement.notSentSteps = Mathf.Clamp(achievement.notSentSteps + steps, 0, ofTotal - achievement.sentSteps);
             }
             achievement.totalSteps = ofTotal;
-            if ((achievement != y)) {
+            if (achievement != before) {
                 this.Save();
             }
-            Debug.Log(("Updated achievement " 
+            Debug.Log("Updated achievement " 
                                 + achievement.id 
                                 + ", steps not sent: " 
                                 + achievement.notSentSteps 
@@ -43,38 +41,38 @@ namespace GameNetworking {
                                 + achievement.sentSteps 
                                 + ", total steps to complete: " 
                                 + achievement.totalSteps 
-                                + ".   Changed: " + (achievement != y)));
+                                + ".   Changed: " + (achievement != before));
         }
         
         public void MergeAchievements(UnityEngine.SocialPlatforms.IAchievement[] achs) {
-            if ((achs != null)) {
-                bool flag = false;
+            if (achs != null) {
+                bool changed = false;
                 foreach (UnityEngine.SocialPlatforms.IAchievement achievement in achs) {
-                    foreach (StorageAchievement.StoredAchievement achievement2 in this.achievements) {
-                        if ((achievement.id.Equals(achievement2.id) && (achievement.percentCompleted > achievement2.GetCompletedPercent()))) {
-                            achievement2.SetPercentCompleted(achievement.percentCompleted);
-                            flag = true;
+                    foreach (StoredAchievement storedAchievement in this.achievements) {
+                        if (achievement.id.Equals(storedAchievement.id) && achievement.percentCompleted > storedAchievement.GetCompletedPercent()) {
+                            storedAchievement.SetPercentCompleted(achievement.percentCompleted);
+                            changed = true;
                         }
                     }
                 }
-                if (flag) {
+                if (changed) {
                     this.Save();
                 }
             }
         }
         
-        public void SendPendingAchievemetns() {
-            StorageAchievement.StoredAchievement[] pendingAchievements = this.GetPendingAchievements();
-            foreach (StorageAchievement.StoredAchievement achievement in pendingAchievements) {
+        public void SendPendingAchievements() {
+            StoredAchievement[] pendingAchievements = this.GetPendingAchievements();
+            foreach (StoredAchievement achievement in pendingAchievements) {
                 int notSentSteps = achievement.notSentSteps;
                 achievement.notSentSteps = 0;
                 Achievement.Instance.ReportProgress(achievement.id, notSentSteps, achievement.totalSteps);
             }
         }
 
-        private StorageAchievement.StoredAchievement[] GetPendingAchievements() {
-            List<StorageAchievement.StoredAchievement> list = new List<StorageAchievement.StoredAchievement>();
-            for (int i = 0; (i < this.achievements.Count); i = (i + 1)) {
+        private StoredAchievement[] GetPendingAchievements() {
+            List<StoredAchievement> list = new List<StoredAchievement>();
+            for (int i = 0; i < this.achievements.Count; i++) {
                 if (this.achievements[i].IsPending()) {
                     list.Add(achievements[i]);
                 }
@@ -84,30 +82,30 @@ namespace GameNetworking {
         
         public void Reset() {
             this.savefile = string.Empty;
-            this.achievements = new List<StorageAchievement.StoredAchievement>();
+            this.achievements = new List<StoredAchievement>();
             File.Delete(this.GetSaveFilePath());
         }
         
-        public StorageAchievement.StoredAchievement GetAchievement(string id) {
-            for (int i = 0; (i < achievements.Count); i = (i + 1)) {
-                if ((achievements[i].id == id)) {
+        public StoredAchievement GetAchievement(string id) {
+            for (int i = 0; i < achievements.Count; i++) {
+                if (achievements[i].id == id) {
                     return achievements[i];
                 }
             }
-            StorageAchievement.StoredAchievement item = new StorageAchievement.StoredAchievement();
+            StoredAchievement item = new StoredAchievement();
             item.id = id;
             achievements.Add(item);
             return item;
         }
         
         public void Save() {
-            if (((this.achievements.Count > 0) 
-                        && !string.IsNullOrEmpty(this.savefile))) {
+            if (this.achievements.Count > 0 
+                        && !string.IsNullOrEmpty(this.savefile)) {
                 MemoryStream memoryStream = new MemoryStream();
                 BinaryWriter binaryWriter = new BinaryWriter(memoryStream);
                 binaryWriter.Write(this.GetUniqueHash());
                 binaryWriter.Write(CommonApp.Md5Sum(this.GetSum(this.achievements).ToString()));
-                for (int i = 0; (i < this.achievements.Count); i = (i + 1)) {
+                for (int i = 0; i < this.achievements.Count; i++) {
                     binaryWriter.Write(this.achievements[i].id);
                     binaryWriter.Write(this.achievements[i].notSentSteps);
                     binaryWriter.Write(this.achievements[i].sentSteps);
@@ -118,19 +116,18 @@ namespace GameNetworking {
         }
         
         public void Load() {
-            if ((this.achievements.Count == 0)) {
-                List<StorageAchievement.StoredAchievement> list = new List<StorageAchievement.StoredAchievement>();
+            if (this.achievements.Count == 0) {
+                List<StoredAchievement> list = new List<StoredAchievement>();
                 this.savefile = this.GetSaveFilePath();
-                string x = string.Empty;
+                string storedSum = string.Empty;
                 if (File.Exists(this.savefile)) {
-                    byte[] array = File.ReadAllBytes(this.savefile);
-                    BinaryReader binaryReader = new BinaryReader(new MemoryStream(array));
-                    int x2 = binaryReader.ReadInt32();
-                    x = binaryReader.ReadString();
-                    if ((x2 == this.GetUniqueHash())) {
+                    BinaryReader binaryReader = new BinaryReader(new MemoryStream(File.ReadAllBytes(this.savefile)));
+                    int storedHash = binaryReader.ReadInt32();
+                    storedSum = binaryReader.ReadString();
+                    if (storedHash == this.GetUniqueHash()) {
                         while (!this.FinishedReading(binaryReader)) {
-                            StorageAchievement.StoredAchievement storedAchievement = new StorageAchievement.StoredAchievement();
-                            bool flag = false;
+                            StoredAchievement storedAchievement = new StoredAchievement();
+                            bool complete = false;
                             storedAchievement.id = binaryReader.ReadString();
                             if (!this.FinishedReading(binaryReader)) {
                                 storedAchievement.notSentSteps = binaryReader.ReadInt32();
@@ -140,15 +137,15 @@ namespace GameNetworking {
                             }
                             if (!this.FinishedReading(binaryReader)) {
                                 storedAchievement.totalSteps = binaryReader.ReadInt32();
-                                flag = true;
+                                complete = true;
                             }
-                            if (flag) {
+                            if (complete) {
                                 list.Add(storedAchievement);
                             }
                         }
                     }
                 }
-                if (x.Equals(CommonApp.Md5Sum(this.GetSum(list).ToString()))) {
+                if (storedSum.Equals(CommonApp.Md5Sum(this.GetSum(list).ToString()))) {
                     this.achievements = list;
                 }
                 else {
@@ -158,7 +155,7 @@ namespace GameNetworking {
         }
         
         private bool FinishedReading(BinaryReader r) {
-            return (r.BaseStream.Position >= r.BaseStream.Length);
+            return r.BaseStream.Position >= r.BaseStream.Length;
         }
         
         private int GetUniqueHash() {
@@ -166,21 +163,21 @@ namespace GameNetworking {
         }
         
         private string GetDefaultFileName() {
-            return ("data04568" + GameNetwork.Instance.GetDefaultUserId().GetHashCode());
+            return "data04568" + GameNetwork.Instance.GetDefaultUserId().GetHashCode();
         }
         
         private string GetSaveFilePath() {
-            return (Application.persistentDataPath + "/" + this.GetDefaultFileName());
+            return Application.persistentDataPath + "/" + this.GetDefaultFileName();
         }
         
-        private int GetSum(List<StorageAchievement.StoredAchievement> achs) {
-            int num = 0;
-            for (int i = 0; (i < achs.Count); i = (i + 1)) {
-                num = (num + achs[i].notSentSteps);
-                num = (num + achs[i].sentSteps);
-                num = (num * (achs[i].IsPending() ? 1 : 2));
+        private int GetSum(List<StoredAchievement> achs) {
+            int sum = 0;
+            for (int i = 0; i < achs.Count; i++) {
+                sum = sum + achs[i].notSentSteps;
+                sum = sum + achs[i].sentSteps;
+                sum = sum * (achs[i].IsPending() ? 1 : 2);
             }
-            return num;
+            return sum;
         }
         
         public class StoredAchievement {
@@ -197,28 +194,28 @@ namespace GameNetworking {
             }
             
             public double GetCompletedPercent() {
-                return (((double)(this.sentSteps) / (double)(this.totalSteps)) * 100);
+                return (double)this.sentSteps / this.totalSteps * 100;
             }
             
             public bool IsPending() {
-                return (this.notSentSteps > 0);
+                return this.notSentSteps > 0;
             }
             
             public bool IsCompleted() {
-                return ((this.sentSteps + this.notSentSteps) >= this.totalSteps);
+                return this.sentSteps + this.notSentSteps >= this.totalSteps;
             }
             
             public void SetPercentCompleted(double percent) {
-                int num = this.sentSteps;
-                this.sentSteps = Mathf.RoundToInt(((float)(((percent * this.totalSteps) / 100))));
-                if ((num < this.sentSteps)) {
-                    this.notSentSteps = (this.notSentSteps - (this.sentSteps - num));
+                int previousSentSteps = this.sentSteps;
+                this.sentSteps = Mathf.RoundToInt((float)(percent * this.totalSteps / 100));
+                if (previousSentSteps < this.sentSteps) {
+                    this.notSentSteps = this.notSentSteps - (this.sentSteps - previousSentSteps);
                 }
-                this.notSentSteps = Mathf.Clamp(this.notSentSteps, 0, (this.totalSteps - this.sentSteps));
+                this.notSentSteps = Mathf.Clamp(this.notSentSteps, 0, this.totalSteps - this.sentSteps);
             }
             
-            public StorageAchievement.StoredAchievement Clone() {
-                StorageAchievement.StoredAchievement storedAchievement = new StorageAchievement.StoredAchievement();
+            public StoredAchievement Clone() {
+                StoredAchievement storedAchievement = new StoredAchievement();
                 storedAchievement.id = this.id;
                 storedAchievement.sentSteps = this.sentSteps;
                 storedAchievement.notSentSteps = this.notSentSteps;
@@ -226,20 +223,18 @@ namespace GameNetworking {
                 return storedAchievement;
             }
             
-            public static bool operator ==(StorageAchievement.StoredAchievement a, StorageAchievement.StoredAchievement b) {
-                return (((((a.id == b.id)
-                            && (a.sentSteps == b.sentSteps))
-                            && (a.notSentSteps == b.notSentSteps))
-                            && (a.totalSteps == b.totalSteps))
-                            && true);
+            public static bool operator ==(StoredAchievement a, StoredAchievement b) {
+                return a.id == b.id
+                            && a.sentSteps == b.sentSteps
+                            && a.notSentSteps == b.notSentSteps
+                            && a.totalSteps == b.totalSteps;
             }
             
-            public static bool operator !=(StorageAchievement.StoredAchievement a, StorageAchievement.StoredAchievement b) {
-                return (((((a.id != b.id)
-                            || (a.sentSteps != b.sentSteps))
-                            || (a.notSentSteps != b.notSentSteps))
-                            || (a.totalSteps != b.totalSteps))
-                            || false);
+            public static bool operator !=(StoredAchievement a, StoredAchievement b) {
+                return a.id != b.id
+                            || a.sentSteps != b.sentSteps
+                            || a.notSentSteps != b.notSentSteps
+                            || a.totalSteps != b.totalSteps;
             }
         }
     }

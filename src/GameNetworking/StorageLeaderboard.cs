@@ -17,35 +17,35 @@ namespace GameNetworking {
         }
         
         public void UpdateStatus(string leaderboardId, long score, bool sentStatus) {
-            StorageLeaderboard.StoredLeaderboard leaderboard = this.GetLeaderboard(leaderboardId);
-            StorageLeaderboard.StoredLeaderboard y = leaderboard.Clone();
+            StoredLeaderboard leaderboard = this.GetLeaderboard(leaderboardId);
+            StoredLeaderboard before = leaderboard.Clone();
             leaderboard.maxScore = (score > leaderboard.maxScore) ? score : leaderboard.maxScore;
             leaderboard.minScore = (score < leaderboard.minScore) ? score : leaderboard.minScore;
-            leaderboard.pending = (sentStatus == false) || (y.pending && ((score < leaderboard.maxScore) || (score > leaderboard.minScore)));
-            if ((leaderboard != y)) {
+            leaderboard.pending = !sentStatus || (before.pending && (score < leaderboard.maxScore || score > leaderboard.minScore));
+            if (leaderboard != before) {
                 this.Save();
             }
-            Debug.Log(("Updated leaderboard" 
+            Debug.Log("Updated leaderboard" 
                                 + leaderboard.id 
                                 + ", max score saved: " 
                                 + leaderboard.maxScore 
                                 + ", min score saved: " 
                                 + leaderboard.minScore 
-                                + ".   Changed: " + (leaderboard != y)));
+                                + ".   Changed: " + (leaderboard != before));
         }
         
         public void SendPendingLeaderboards() {
-            StorageLeaderboard.StoredLeaderboard[] pendingLeaderboards = this.GetPendingLeaderboards();
-            foreach (StorageLeaderboard.StoredLeaderboard leaderboard in pendingLeaderboards) {
+            StoredLeaderboard[] pendingLeaderboards = this.GetPendingLeaderboards();
+            foreach (StoredLeaderboard leaderboard in pendingLeaderboards) {
                 leaderboard.pending = false;
                 Leaderboard.Instance.SendScore(leaderboard.id, leaderboard.maxScore);
                 Leaderboard.Instance.SendScore(leaderboard.id, leaderboard.minScore);
             }
         }
         
-        private StorageLeaderboard.StoredLeaderboard[] GetPendingLeaderboards() {
-            List<StorageLeaderboard.StoredLeaderboard> list = new List<StorageLeaderboard.StoredLeaderboard>();
-            foreach (StorageLeaderboard.StoredLeaderboard leaderboard in this.leaderboards) {
+        private StoredLeaderboard[] GetPendingLeaderboards() {
+            List<StoredLeaderboard> list = new List<StoredLeaderboard>();
+            foreach (StoredLeaderboard leaderboard in this.leaderboards) {
                 if (leaderboard.IsPending()) {
                     list.Add(leaderboard);
                 }
@@ -55,7 +55,7 @@ namespace GameNetworking {
         
         public void Reset() {
             this.savefile = string.Empty;
-            this.leaderboards = new List<StorageLeaderboard.StoredLeaderboard>();
+            this.leaderboards = new List<StoredLeaderboard>();
             try {
                 File.Delete(this.GetSaveFilePath());
             }
@@ -63,26 +63,26 @@ namespace GameNetworking {
             }
         }
         
-        public StorageLeaderboard.StoredLeaderboard GetLeaderboard(string id) {
-            foreach (StorageLeaderboard.StoredLeaderboard leaderboard in leaderboards) {
-                if ((leaderboard.id == id)) {
+        public StoredLeaderboard GetLeaderboard(string id) {
+            foreach (StoredLeaderboard leaderboard in leaderboards) {
+                if (leaderboard.id == id) {
                     return leaderboard;
                 }
             }
-            StorageLeaderboard.StoredLeaderboard item = new StorageLeaderboard.StoredLeaderboard();
+            StoredLeaderboard item = new StoredLeaderboard();
             item.id = id;
             leaderboards.Add(item);
             return item;
         }
         
         public void Save() {
-            if (((this.leaderboards.Count > 0) 
-                        && !string.IsNullOrEmpty(this.savefile))) {
+            if (this.leaderboards.Count > 0 
+                        && !string.IsNullOrEmpty(this.savefile)) {
                 MemoryStream memoryStream = new MemoryStream();
                 BinaryWriter binaryWriter = new BinaryWriter(memoryStream);
                 binaryWriter.Write(this.GetUniqueHash());
                 binaryWriter.Write(CommonApp.Md5Sum(this.GetSum(this.leaderboards).ToString()));
-                foreach (StorageLeaderboard.StoredLeaderboard leaderboard in this.leaderboards) {
+                foreach (StoredLeaderboard leaderboard in this.leaderboards) {
                     binaryWriter.Write(leaderboard.id);
                     binaryWriter.Write(leaderboard.maxScore);
                     binaryWriter.Write(leaderboard.minScore);
@@ -93,19 +93,18 @@ namespace GameNetworking {
         }
         
         public void Load() {
-            if ((this.leaderboards.Count == 0)) {
-                List<StorageLeaderboard.StoredLeaderboard> list = new List<StorageLeaderboard.StoredLeaderboard>();
+            if (this.leaderboards.Count == 0) {
+                List<StoredLeaderboard> list = new List<StoredLeaderboard>();
                 this.savefile = this.GetSaveFilePath();
-                string x = string.Empty;
+                string storedSum = string.Empty;
                 if (File.Exists(this.savefile)) {
-                    byte[] array = File.ReadAllBytes(this.savefile);
-                    BinaryReader binaryReader = new BinaryReader(new MemoryStream(array));
-                    int x2 = binaryReader.ReadInt32();
-                    x = binaryReader.ReadString();
-                    if ((x2 == this.GetUniqueHash())) {
+                    BinaryReader binaryReader = new BinaryReader(new MemoryStream(File.ReadAllBytes(this.savefile)));
+                    int storedHash = binaryReader.ReadInt32();
+                    storedSum = binaryReader.ReadString();
+                    if (storedHash == this.GetUniqueHash()) {
                         while (!this.FinishedReading(binaryReader)) {
-                            StorageLeaderboard.StoredLeaderboard storedLeaderboard = new StorageLeaderboard.StoredLeaderboard();
-                            bool flag = false;
+                            StoredLeaderboard storedLeaderboard = new StoredLeaderboard();
+                            bool complete = false;
                             storedLeaderboard.id = binaryReader.ReadString();
                             if (!this.FinishedReading(binaryReader)) {
                                 storedLeaderboard.maxScore = binaryReader.ReadInt64();
@@ -115,24 +114,22 @@ namespace GameNetworking {
                             }
                             if (!this.FinishedReading(binaryReader)) {
                                 storedLeaderboard.pending = binaryReader.ReadBoolean();
-                                flag = true;
+                                complete = true;
                             }
-                            if (flag) {
+                            if (complete) {
                                 list.Add(storedLeaderboard);
                             }
                         }
                     }
                 }
-                if (x.Equals(CommonApp.Md5Sum(this.GetSum(list).ToString()))) {
+                if (storedSum.Equals(CommonApp.Md5Sum(this.GetSum(list).ToString()))) {
                     this.leaderboards = list;
-                    return;
                 }
-                return;
             }
         }
         
         private bool FinishedReading(BinaryReader r) {
-            return (r.BaseStream.Position >= r.BaseStream.Length);
+            return r.BaseStream.Position >= r.BaseStream.Length;
         }
         
         private int GetUniqueHash() {
@@ -140,21 +137,21 @@ namespace GameNetworking {
         }
         
         private string GetDefaultFileName() {
-            return ("data05798" + GameNetwork.Instance.GetDefaultUserId().GetHashCode());
+            return "data05798" + GameNetwork.Instance.GetDefaultUserId().GetHashCode();
         }
         
         private string GetSaveFilePath() {
-            return (Application.persistentDataPath + "/" + this.GetDefaultFileName());
+            return Application.persistentDataPath + "/" + this.GetDefaultFileName();
         }
         
-        private long GetSum(List<StorageLeaderboard.StoredLeaderboard> leads) {
-            long num = 0;
-            for (int i = 0; (i < leads.Count); i = (i + 1)) {
-                num = (num - leads[i].maxScore);
-                num = (num + leads[i].minScore);
-                num = (num * (((leads[i].maxScore % 2) == 0) ? 1 : 2));
+        private long GetSum(List<StoredLeaderboard> leads) {
+            long sum = 0;
+            for (int i = 0; i < leads.Count; i++) {
+                sum = sum - leads[i].maxScore;
+                sum = sum + leads[i].minScore;
+                sum = sum * (leads[i].maxScore % 2 == 0 ? 1 : 2);
             }
-            return num;
+            return sum;
         }
         
         public class StoredLeaderboard {
@@ -174,8 +171,8 @@ namespace GameNetworking {
                 return this.pending;
             }
             
-            public StorageLeaderboard.StoredLeaderboard Clone() {
-                StorageLeaderboard.StoredLeaderboard storedLeaderboard = new StorageLeaderboard.StoredLeaderboard();
+            public StoredLeaderboard Clone() {
+                StoredLeaderboard storedLeaderboard = new StoredLeaderboard();
                 storedLeaderboard.id = this.id;
                 storedLeaderboard.maxScore = this.maxScore;
                 storedLeaderboard.minScore = this.minScore;
@@ -183,20 +180,18 @@ namespace GameNetworking {
                 return storedLeaderboard;
             }
             
-            public static bool operator ==(StorageLeaderboard.StoredLeaderboard a, StorageLeaderboard.StoredLeaderboard b) {
-                return (((((a.id == b.id)
-                            && (a.maxScore == b.maxScore))
-                            && (a.minScore == b.minScore))
-                            && (a.pending == b.pending))
-                            && true);
+            public static bool operator ==(StoredLeaderboard a, StoredLeaderboard b) {
+                return a.id == b.id
+                            && a.maxScore == b.maxScore
+                            && a.minScore == b.minScore
+                            && a.pending == b.pending;
             }
             
-            public static bool operator !=(StorageLeaderboard.StoredLeaderboard a, StorageLeaderboard.StoredLeaderboard b) {
-                return (((((a.id != b.id)
-                            || (a.maxScore != b.maxScore))
-                            || (a.minScore != b.minScore))
-                            || (a.pending != b.pending))
-                            || false);
+            public static bool operator !=(StoredLeaderboard a, StoredLeaderboard b) {
+                return a.id != b.id
+                            || a.maxScore != b.maxScore
+                            || a.minScore != b.minScore
+                            || a.pending != b.pending;
             }
         }
     }
