@@ -200,7 +200,6 @@ public class PlayerLogic : MonoBehaviour {
 
 	void OnTriggerEnter (Collider collider) {
 		if (isActive) {
-			float lastDequeuedPosition = StageGenerationInstance.queueOfPortalPositions.LastDequeued;
 			if (CameraRoad.IsCurrentRoadDown) {
 				isPlayingOnCeilingAchievementReported = true;
 				AnimateLookUp();

@@ -26,8 +26,8 @@ public class ScoreBlink : MonoBehaviour {
 		set {
 			isBlinking = value;
 			if (isBlinking) {
-				a = 0.4f;
-				b = 0f;
+				alphaA = 0.4f;
+				alphaB = 0f;
 			}
 		}
 	}
@@ -41,8 +41,8 @@ public class ScoreBlink : MonoBehaviour {
 		}
 	}
 
-	private float a;
-	private float b;
+	private float alphaA;
+	private float alphaB;
 	private bool usedA = true;
 	private bool isBlinking;
 	private bool isStarting = true;
@@ -90,49 +90,49 @@ public class ScoreBlink : MonoBehaviour {
 		isStarting = false;
 
 		if (!isLowDevice) {
-			a += Random.Range(0.2f, 0.5f);
-			b += Random.Range(0.05f, 0.1f);
+			alphaA += Random.Range(0.2f, 0.5f);
+			alphaB += Random.Range(0.05f, 0.1f);
 		}
 		else {
 			if (!usedA) {
 				usedA = true;
 			}
-			a = 1f;
+			alphaA = 1f;
 		}
 
-		float floatToUpdate = usedA || a >= 1f ? a : b;
+		float alpha = usedA || alphaA >= 1f ? alphaA : alphaB;
 		usedA = !usedA;
 
-		currentScoreMesh.color = new Color(scoreColor.r, scoreColor.g, scoreColor.b, floatToUpdate);
+		currentScoreMesh.color = new Color(scoreColor.r, scoreColor.g, scoreColor.b, alpha);
 
-		if (a >= 1f) {
-			a = 0f;
-			b = 0f;
+		if (alphaA >= 1f) {
+			alphaA = 0f;
+			alphaB = 0f;
 			isBlinking = false;
 			AudioManagerInstance.PlayAudioOnce(AudioClips.Clip.Score, 1f, 1f);
 		}
 	}
 
 	private void TurnOnScores() {
-		a += Random.Range(0.2f, 0.3f);
-		b += Random.Range(0.05f, 0.1f);
+		alphaA += Random.Range(0.2f, 0.3f);
+		alphaB += Random.Range(0.05f, 0.1f);
 
-		float currentScore = usedA ? a : b;
-		float nextAndPreviousScore = usedA ? a / 10 : b / 10;
+		float currentScoreAlpha = usedA ? alphaA : alphaB;
+		float nextAndPreviousScoreAlpha = usedA ? alphaA / 10 : alphaB / 10;
 
-		if (nextAndPreviousScore >= 0.3f) {
-			a = 0f;
-			b = 0f;
-			currentScore = 1f;
-			nextAndPreviousScore = 0.3f;
+		if (nextAndPreviousScoreAlpha >= 0.3f) {
+			alphaA = 0f;
+			alphaB = 0f;
+			currentScoreAlpha = 1f;
+			nextAndPreviousScoreAlpha = 0.3f;
 			isStarting = false;
 		}
 
 		usedA = !usedA;
 		
-		previousScoreMesh.color = new Color(scoreColor.r, scoreColor.g, scoreColor.b, nextAndPreviousScore);
-		currentScoreMesh.color = new Color(scoreColor.r, scoreColor.g, scoreColor.b, currentScore);
-		nextScoreMesh.color = new Color(scoreColor.r, scoreColor.g, scoreColor.b, nextAndPreviousScore);
+		previousScoreMesh.color = new Color(scoreColor.r, scoreColor.g, scoreColor.b, nextAndPreviousScoreAlpha);
+		currentScoreMesh.color = new Color(scoreColor.r, scoreColor.g, scoreColor.b, currentScoreAlpha);
+		nextScoreMesh.color = new Color(scoreColor.r, scoreColor.g, scoreColor.b, nextAndPreviousScoreAlpha);
 	}
 
 }

@@ -116,26 +116,26 @@ public class ScoreHelper : MonoBehaviour {
 			}
 			currentScore = newScore;
 			previousScoreTextMesh.text = (newScore - 1).ToStringLookup();
-			currentScoreTextMesh.text = (newScore).ToStringLookup();
+			currentScoreTextMesh.text = newScore.ToStringLookup();
 			nextScoreTextMesh.text = (newScore + 1).ToStringLookup();
 			float previousScorePosition = (newScore - 1) * SCENE_PIECE_SIZE + 10;
 			float currentScorePosition = newScore * SCENE_PIECE_SIZE + 10;
 			float nextScorePosition = (newScore + 1) * SCENE_PIECE_SIZE + 10;
-			float previousScorePositionCooridinatedZ = 0f;
-			float currentScorePositionCooridinatedZ = 0f;
-			float nextScorePositionCooridinatedZ = 0f;
+			float previousScorePositionZ = 0f;
+			float currentScorePositionZ = 0f;
+			float nextScorePositionZ = 0f;
 
 			float currentGoUpPosition = StageGenerationInstance.goUpPortalPosition;
 			float currentGoDownPosition = StageGenerationInstance.goDownPortalPosition;
 			if (currentGoUpPosition != 0) {
-				ModifyScoreRotation(currentGoDownPosition, currentGoUpPosition, ref previousScoreTransform, ref isPreviousScoreRotated, ref previousScorePosition, ref previousScorePositionCooridinatedZ);
-				ModifyScoreRotation(currentGoDownPosition, currentGoUpPosition, ref currentScoreTransform, ref isCurrentScoreRotated, ref currentScorePosition, ref currentScorePositionCooridinatedZ);
-				ModifyScoreRotation(currentGoDownPosition, currentGoUpPosition, ref nextScoreTransform, ref isNextScoreRotated, ref nextScorePosition, ref nextScorePositionCooridinatedZ);
+				ModifyScoreRotation(currentGoDownPosition, currentGoUpPosition, ref previousScoreTransform, ref isPreviousScoreRotated, ref previousScorePosition, ref previousScorePositionZ);
+				ModifyScoreRotation(currentGoDownPosition, currentGoUpPosition, ref currentScoreTransform, ref isCurrentScoreRotated, ref currentScorePosition, ref currentScorePositionZ);
+				ModifyScoreRotation(currentGoDownPosition, currentGoUpPosition, ref nextScoreTransform, ref isNextScoreRotated, ref nextScorePosition, ref nextScorePositionZ);
 			}
 
-			previousScoreTransform.position = new Vector3(SCORE_TEXT_POSITION_X, previousScorePosition, previousScorePositionCooridinatedZ);
-			currentScoreTransform.position = new Vector3(SCORE_TEXT_POSITION_X, currentScorePosition, currentScorePositionCooridinatedZ);
-			nextScoreTransform.position = new Vector3(SCORE_TEXT_POSITION_X, nextScorePosition, nextScorePositionCooridinatedZ);
+			previousScoreTransform.position = new Vector3(SCORE_TEXT_POSITION_X, previousScorePosition, previousScorePositionZ);
+			currentScoreTransform.position = new Vector3(SCORE_TEXT_POSITION_X, currentScorePosition, currentScorePositionZ);
+			nextScoreTransform.position = new Vector3(SCORE_TEXT_POSITION_X, nextScorePosition, nextScorePositionZ);
 			ScoreBlinkInstance.IsBlinking = true;
 		}
 	}

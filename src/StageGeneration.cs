@@ -86,8 +86,8 @@ public class StageGeneration : MonoBehaviour {
 
 	private bool isLocked;
 
-	private float a;
-	private float b;
+	private float alphaA;
+	private float alphaB;
 	private bool usedA = true;
 	private int tutorialFpsCounter;
 	private bool isPressingLeft = true;
@@ -295,7 +295,7 @@ public class StageGeneration : MonoBehaviour {
 	}
 
 	private bool GetRandomBool () {
-		return UnityEngine.Random.Range(0, 100) < 50 ? true : false;
+		return UnityEngine.Random.Range(0, 100) < 50;
 	}
 
 	private void ChangeFogDensity () {
@@ -303,9 +303,7 @@ public class StageGeneration : MonoBehaviour {
 	}
 
 	private bool AreColorsFilled () {
-		bool result;
-		result = fogColors != null && fogColors.Length > 0 ? true : false;
-		return result;
+		return fogColors != null && fogColors.Length > 0;
 	}
 
 	private IEnumerator SendFogFarAway () {
@@ -343,8 +341,7 @@ public class StageGeneration : MonoBehaviour {
 			dsScenarioPiece[structureTypeToManage].ManageDequeuedWithStack(() => dsScenarioPiece[structureTypeToManage].queue.LastDequeued.gameObject != null, IsLastDequeuedScenarioPieceVisible, structureTypeToManage, camY);
 		}
 		else if (structureTypeToManage == NUMBER_OF_BLOCKS_OF_EACH_SIZE_AT_START) { // here is portal position
-			var myY = PlayerReflectionInstance.PlayerY;
-			queueOfPortalPositions.ManageDequeued(e => e != 0f, IsLastDequeuedPortalPositionVisible, myY);
+			queueOfPortalPositions.ManageDequeued(e => e != 0f, IsLastDequeuedPortalPositionVisible, PlayerReflectionInstance.PlayerY);
 		}
 		else if (structureTypeToManage == NUMBER_OF_BLOCKS_OF_EACH_SIZE_AT_START + 1) { // here is portal
 			dsPortals.ManageDequeuedWithStack(() => dsPortals.queue.LastDequeued.gameObject != null, IsLastDequeuedPortalVisible, camY);
@@ -380,9 +377,9 @@ public class StageGeneration : MonoBehaviour {
 	private void TurnOffTutorial () {
 		tutorialFpsCounter++;
 		if (tutorialFpsCounter == 3) {
-			a -= UnityEngine.Random.Range(0.2f, 0.3f);
-			b -= UnityEngine.Random.Range(0.05f, 0.1f);
-			var alpha = usedA ? a : b;
+			alphaA -= UnityEngine.Random.Range(0.2f, 0.3f);
+			alphaB -= UnityEngine.Random.Range(0.05f, 0.1f);
+			var alpha = usedA ? alphaA : alphaB;
 			usedA = !usedA;
 			
 			UITutorialArrowMaterial.color = new Color(invertColors[lastColorNumber].r * alpha, invertColors[lastColorNumber].g * alpha, invertColors[lastColorNumber].b * alpha, 1f);
@@ -393,13 +390,13 @@ public class StageGeneration : MonoBehaviour {
 	private void TurnOnTutorial () {
 		tutorialFpsCounter++;
 		if (tutorialFpsCounter == 3) {
-			b += UnityEngine.Random.Range(0.2f, 0.3f);
-			a += UnityEngine.Random.Range(0.05f, 0.1f);
-			var alpha = usedA ? a : b;
-			var alphaOverTen = usedA ? a / 10 : b / 10;
+			alphaB += UnityEngine.Random.Range(0.2f, 0.3f);
+			alphaA += UnityEngine.Random.Range(0.05f, 0.1f);
+			var alpha = usedA ? alphaA : alphaB;
+			var alphaOverTen = usedA ? alphaA / 10 : alphaB / 10;
 			if (alphaOverTen >= 0.3f) {
-				a = 1f;
-				b = 1f;
+				alphaA = 1f;
+				alphaB = 1f;
 				alpha = 1f;
 				alphaOverTen = 0.3f;
 				isActiveUITutorial = true;
@@ -418,18 +415,17 @@ public class StageGeneration : MonoBehaviour {
 	
 	private void PressTutorial () {
 		if (isPressingLeftActive) {
-			var ultraLocalPosition = UITutorialArrowLeftTransform.localPosition;
+			var arrowPosition = UITutorialArrowLeftTransform.localPosition;
 			if (isPressingLeft) {
-				var localPosition = UITutorialArrowLeftTransform.localPosition;
-				if (localPosition.z < 11f) {
-					UITutorialArrowLeftTransform.localPosition = new Vector3(ultraLocalPosition.x, ultraLocalPosition.y, ultraLocalPosition.z += 0.1f);
+				if (arrowPosition.z < 11f) {
+					UITutorialArrowLeftTransform.localPosition = new Vector3(arrowPosition.x, arrowPosition.y, arrowPosition.z += 0.1f);
 				} 
 				else {
 					isPressingLeft = false;
 				}
 			}
 			else if (UITutorialArrowLeftTransform.localPosition.z > 10f) {
-				UITutorialArrowLeftTransform.localPosition = new Vector3(ultraLocalPosition.x, ultraLocalPosition.y, ultraLocalPosition.z -= 0.1f);
+				UITutorialArrowLeftTransform.localPosition = new Vector3(arrowPosition.x, arrowPosition.y, arrowPosition.z -= 0.1f);
 			}
 			else {
 				if (isFirstTime) {
@@ -440,17 +436,17 @@ public class StageGeneration : MonoBehaviour {
 		}
 
 		if (isPressingRightActive) {
-			Vector3 ultraLocalPosition = UITutorialArrowRightTransform.localPosition;
+			Vector3 arrowPosition = UITutorialArrowRightTransform.localPosition;
 			if (isPressingRight) {
 				if (UITutorialArrowRightTransform.localPosition.z < 11f) {
-					UITutorialArrowRightTransform.localPosition = new Vector3(ultraLocalPosition.x, ultraLocalPosition.y, ultraLocalPosition.z += 0.1f);
+					UITutorialArrowRightTransform.localPosition = new Vector3(arrowPosition.x, arrowPosition.y, arrowPosition.z += 0.1f);
 				}
 				else {
 					isPressingRight = false;
 				}
 			}
 			else if (UITutorialArrowRightTransform.localPosition.z > 10f) {
-				UITutorialArrowRightTransform.localPosition = new Vector3(ultraLocalPosition.x, ultraLocalPosition.y, ultraLocalPosition.z -= 0.1f);
+				UITutorialArrowRightTransform.localPosition = new Vector3(arrowPosition.x, arrowPosition.y, arrowPosition.z -= 0.1f);
 			}
 			else {
 				isPressingRightActive = false;
@@ -464,31 +460,25 @@ public class StageGeneration : MonoBehaviour {
 	private StructureComponents CreateStructureOfType(int type) {
 		var go = Instantiate(GetPrefabStructureOfType(type)) as GameObject;
 		go.transform.parent = parentTransform;
-		var sc = go.GetComponent<Structure>().components;
-		return sc;
+		return go.GetComponent<Structure>().components;
 	}
 
 	private RigidgoComponents CreateScenarioPiece(int type) {
-		RigidgoComponents rc = null;
-		rc = new RigidgoComponents(Instantiate(GetPrefabScenarioOfType(type)) as GameObject) {
+		return new RigidgoComponents(Instantiate(GetPrefabScenarioOfType(type)) as GameObject) {
 			gameObject = {
 				transform = {
 					parent = parentTransform
 				}
 			}
 		};
-		
-		return rc;
 	}
 
 	private TransgoComponents CreateScenarioPortalPiece () {
-		TransgoComponents tc = null;
-		tc = new TransgoComponents(Instantiate(scenarioPortalPiece) as GameObject) {
+		return new TransgoComponents(Instantiate(scenarioPortalPiece) as GameObject) {
 			transform = {
 				parent = parentTransform
 			}
 		};
-		return tc;
 	}
 
 	private GameObject GetPrefabStructureOfType (int type) {
@@ -501,12 +491,11 @@ public class StageGeneration : MonoBehaviour {
 
 	private TransgoComponents CreatePortal (int portalType) {
 		GameObject go = Instantiate(portalPrefabs[portalType]) as GameObject;
-		TransgoComponents tc = new TransgoComponents(go) {
+		return new TransgoComponents(go) {
 			transform = {
 				parent = parentTransform
 			}
 		};
-		return tc;
 	}
 
 	private void GenerateFirstStructure () {
@@ -520,7 +509,7 @@ public class StageGeneration : MonoBehaviour {
 	}
 
 	private void GenerateStructure (int pathPart) {
-		var needGazeToGo = false;
+		var hasWallPortal = false;
         GameStaticsInstance.StructuresGenerated += 1;
         yPositionGenerated += DISTANCE_BETWEEN_STRUCTURES;
 		if (IsGoCeilingStructure(PlatformTypeHelper.LastPath != (int) PlatformType.Center)) { // if is ceiling-ground structure
@@ -542,7 +531,7 @@ public class StageGeneration : MonoBehaviour {
 			var c = dsStructures[pathPart].GetAndEnqueue(CreateStructureOfType, pathPart);
 			SetStructurePosition(c, yPositionGenerated, !PlatformTypeHelper.HasCreatedGoUpPortal);
 			if (PlatformTypeHelper.LastPath - PlatformTypeHelper.CurrentPath > 2 || PlatformTypeHelper.CurrentPath - PlatformTypeHelper.LastPath > 2) {
-				needGazeToGo = true;
+				hasWallPortal = true;
 				PlatformTypeHelper.AddNumberOfNonStopPortals();
 				PlatformTypeHelper.ClearNumberOfStructuresWithoutPortals();
                 TransgoComponents tc;
@@ -569,7 +558,7 @@ public class StageGeneration : MonoBehaviour {
 			}
 		}
 
-		if (needGazeToGo) {
+		if (hasWallPortal) {
 			TransgoComponents sc = dsScenarioPortalPiece.GetAndEnqueue(CreateScenarioPortalPiece);
             SetScenarioPiecePosition(sc, yPositionGenerated - 1);
 		}
@@ -624,8 +613,7 @@ public class StageGeneration : MonoBehaviour {
 
 	private bool IsGoCeilingStructure (bool canCreateCeilingPortal) {
 		if (canCreateCeilingPortal && numberOfStructuresWithoutGoingUp > DISTANCE_BETWEEN_STRUCTURES) {
-			var go = GetTrueIfTenPerCent();
-			if (go) {
+			if (GetTrueIfTenPerCent()) {
 				numberOfStructuresWithoutGoingUp = 0;
 				numberOfStructuresWithoutGoingDown = 1;
 				return true;
@@ -651,38 +639,31 @@ public class StageGeneration : MonoBehaviour {
 	}
 
 	private bool GetTrueIfTenPerCent () {
-		bool isDown = UnityEngine.Random.Range(0, 10) == 1;
-		return isDown;
+		return UnityEngine.Random.Range(0, 10) == 1;
 	}
 
 	private bool IsLastDequeuedScenarioPieceVisible (int pathPart, float camY) {
-		var isVisible = dsScenarioPiece[pathPart].queue.LastDequeued.rigidbody.position.y > camY;
-		return isVisible;
+		return dsScenarioPiece[pathPart].queue.LastDequeued.rigidbody.position.y > camY;
 	}
 	
 	private bool IsLastDequeuedScenarioPortalPieceVisible (int pathPart, float camY) {
-		var isVisible = dsScenarioPortalPiece.queue.LastDequeued.transform.position.y > camY;
-		return isVisible;
+		return dsScenarioPortalPiece.queue.LastDequeued.transform.position.y > camY;
 	}
 
 	private bool IsLastDequeuedStructureVisible (int pathPart, float camY) {
-		var isVisible = dsStructures[pathPart].queue.LastDequeued.rigidbody.position.y > camY;
-		return isVisible;
+		return dsStructures[pathPart].queue.LastDequeued.rigidbody.position.y > camY;
 	}
 	
 	private bool IsLastDequeuedPortalVisible (float camY) {
-		var isVisible = dsPortals.queue.LastDequeued.transform.position.y > camY;
-		return isVisible;
+		return dsPortals.queue.LastDequeued.transform.position.y > camY;
 	}
 
 	private bool IsLastDequeuedPortalFollowingVisible (float camY) {
-		var isVisible = dsPortalsFollowing.queue.LastDequeued.transform.position.y > camY;
-		return isVisible;
+		return dsPortalsFollowing.queue.LastDequeued.transform.position.y > camY;
 	}
 
-	private bool IsLastDequeuedPortalPositionVisible (float myY) {
-		var isVisible = queueOfPortalPositions.LastDequeued > myY - 8.5f;
-		return isVisible;
+	private bool IsLastDequeuedPortalPositionVisible (float playerY) {
+		return queueOfPortalPositions.LastDequeued > playerY - 8.5f;
 	}
 	#endregion
 }

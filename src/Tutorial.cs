@@ -14,7 +14,7 @@ public class Tutorial : MonoBehaviour
 	private Material[] materials;
 	private int fpsCounter;
 	private int meshesLength;
-	private bool isAnimationRetarded;
+	private bool isAnimationDelayed;
 	private Quaternion quaternionLeft;
 	private Transform cameraTransform;
 
@@ -123,7 +123,7 @@ public class Tutorial : MonoBehaviour
 		{
 			if (tutorialsShowed > 0)
 			{
-				if (isAnimationRetarded)
+				if (isAnimationDelayed)
 				{
 					for (int i = 0; i < meshesLength; i++)
 					{
@@ -136,7 +136,7 @@ public class Tutorial : MonoBehaviour
 				}
 				else
 				{
-					isAnimationRetarded = true;
+					isAnimationDelayed = true;
 				}
 			}
 			yield return new WaitForSeconds(.05f);
