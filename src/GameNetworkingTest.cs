@@ -180,7 +180,7 @@ public class GameNetworkingTest : MonoBehaviour {
 	}
 	
 	void ScaleGUI(){
-		this.baseWidth = Mathf.RoundToInt((float)this.baseHeight / ((float)Screen.height / (float)Screen.width));
+		this.baseWidth = Mathf.RoundToInt(this.baseHeight / ((float)Screen.height / Screen.width));
 		Vector2 ratio = new Vector2((float)Screen.width / this.baseWidth, (float)Screen.height / this.baseHeight);
 		Matrix4x4 identityMatrix = Matrix4x4.identity;
 		identityMatrix.SetTRS(Vector3.one, Quaternion.identity , new Vector3(ratio.x, ratio.y, 1));

@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class HomeButton : Button
 {
-	private const int LEVEL_TO_LOAD = 1;
+	private const int LEVEL_TO_LOAD = (int)CommonApp.Scenes.MainMenu;
 	private bool isClicked;
 
 	public override void ClickButton()

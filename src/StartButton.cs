@@ -3,7 +3,7 @@ using System.Collections;
 
 public class StartButton : Button
 {
-	private const int LEVEL_TO_LOAD = 2;
+	private const int LEVEL_TO_LOAD = (int)CommonApp.Scenes.MiniGame;
 	private static StartButton instance = null;
 	[SerializeField]
 	private bool isGameOverScene;

@@ -344,25 +344,21 @@ namespace GalnoZa.SimpleGames
         {
             WWW www = PrepareDownload(url, ConfigCacheTime);
             yield return StartCoroutine(ExecuteDownload(www));
-#pragma warning disable 219
             if ((www != null) && (www.isDone) && String.IsNullOrEmpty(www.error) && (www.text != null))
             {
                 _configJson = www.text;
                 Log("config downloaded: " + _configJson);
             }
-#pragma warning restore 219
         }
 
         IEnumerator LoadImage(string url, RawImage texture)
         {
             WWW www = PrepareDownload(url, ImageCacheTime);
             yield return StartCoroutine(ExecuteDownload(www));
-#pragma warning disable 219
             if ((www != null) && (www.isDone) && String.IsNullOrEmpty(www.error) && (www.texture != null))
             {
                 texture.texture = www.texture;
             }
-#pragma warning restore 219
         }
 
         void Update()

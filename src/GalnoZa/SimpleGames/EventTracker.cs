@@ -78,7 +78,7 @@ namespace GalnoZa.SimpleGames
             {
                 var parameters = new Dictionary<string, string>();
                 SetupRequest(parameters, eventName == kAdInstallEventName);
-                parameters.Add("om_event_type", eventName.ToString());
+                parameters.Add("om_event_type", eventName);
 
                 if (data != null)
                 {
