@@ -197,7 +197,7 @@ public static class Program
 		walls.Sort((a, b) => a.position.y.CompareTo(b.position.y));
 		for (int i = 0; i < walls.Count && i < 2; i++)
 		{
-			Vector3 gap = walls[i].TransformPoint(new Vector3((walls[i].GetComponent<Structure>().structureType - 2) * Scenes.LANE_WIDTH, 0f, 0f));
+			Vector3 gap = walls[i].TransformPoint(new Vector3((walls[i].GetComponent<Structure>().structureType - (int)PlatformType.Center) * Scenes.LANE_WIDTH, 0f, 0f));
 			shown.AppendLine(string.Format("  wall: y {0:F1} gap x {1:F1}", walls[i].position.y, gap.x));
 		}
 	}
