@@ -1,7 +1,6 @@
 namespace GameNetworking {
     
     
-    using System;
     using UnityEngine;
     using GooglePlayGames;
     using GooglePlayGames.BasicApi;
